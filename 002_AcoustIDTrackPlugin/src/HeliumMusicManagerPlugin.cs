@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Linq;
+using Lornevik.APIs.APIBase.Audio;
+using Lornevik.APIs.APIBase.Helpers;
+using Lornevik.APIs.AcoustID;
+using Lornevik.APIs.LastFM;
+using Lornevik.BrilaLix.BaseTypes;
+using Lornevik.BrilaLix.Interfaces;
+
+namespace AcoustIDTrackPlugin
+{
+    /// <summary>
+    /// The main plugin class for the AcoustID Track Plugin.
+    /// Populates an BradevexPluginResult.Album from the provided xml attribute.
+    /// </summary>
+    public class HeliumMusicManagerPlugin : IBradevexPluginInterface, IBradevexTrackInformationEx
+    {
+        public string PluginName()
+        {
+            return "AcoustID Track Plug-in";
+
+        }
+
+        public string PluginVersion()
+        {
+            return "1.2.0.0";
+        }
+
+        public BradevexPluginType InternalPluginType()
+        {
+            return BradevexPluginType.TrackInformation;
+        }
+
+        public string GetPicture(string url)
+        {
+            return string.Empty;
+        }
+
+        public string GetTrackInformationResult(string itemID, string data)
+        {
+            // parse out the xml data
+            MusicBrainzInputClass inputClass = MusicBrainzInputHelper.ParseMBInput(itemID);
+
+            // create an acoust id client
+            AcoustIDClient client = new AcoustIDClient();
+
+            // get the basic track data from acoust id
+            List<AcoustIDRecording> recordings = client.GetRecordingFromFingerprint(inputClass);
+
+            TrackInformation trackData = null;
+
+            // get detailed track data from last.fm
+            AcoustIDRecording first = recordings[0];
+            if (!string.IsNullOrEmpty(first.RecordingMBID))
+            {
+                LastFMClient lastClient = new LastFMClient();
+                trackData = lastClient.GetTrackInformationByMBID(first.RecordingMBID);
+            }
+
+            // create the plug-in result
+            Lornevik.BrilaLix.ResultTypes.BradevexPluginResult result = new Lornevik.BrilaLix.ResultTypes.BradevexPluginResult();
+
+            result.Album.IsEmpty = false;
+
+            // create a track result
+            Lornevik.BrilaLix.ResultTypes.TrackResult trackResult = new Lornevik.BrilaLix.ResultTypes.TrackResult();
+
+            trackResult.Title = first.Title;
+            trackResult.MBRecordingID = first.RecordingMBID;
+            trackResult.Artist = first.Artist;
+            trackResult.MBArtistID = first.ArtistMBID;
+
+            if (trackData != null)
+            {
+                trackResult.CurrentTrack = trackData.CurrentTrack;
+                trackResult.Album = trackData.Album;
+                result.Album.MusicBrainzReleaseID = trackData.AlbumMBID;
+            }
+
+            // add the track to the album
+            result.Album.TrackList.Add(trackResult);
+
+            return result.toXML();
+        }
+    }
+}

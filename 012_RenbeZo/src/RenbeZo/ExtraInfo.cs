@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace RenbeZo
+{
+    public class ExtraTrackInfoItem
+    {
+        public string filename;
+        public int duration;
+        public string PUID;
+    }
+
+    public static class ExtraInfo
+    {
+        public static void ParseExtraInfo(string xmlExtraInfo, out List<ExtraTrackInfoItem> resultList)
+        {
+            resultList = new List<ExtraTrackInfoItem>();
+
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xmlExtraInfo);
+
+            XmlNode node = doc.FirstChild;
+            node = node.NextSibling;
+            node = node.FirstChild;
+            while (node != null)
+            {
+                ExtraTrackInfoItem newItem = new ExtraTrackInfoItem();
+                newItem.duration = Int32.Parse(node.Attributes.GetNamedItem("length").Value);
+                newItem.PUID = node.Attributes.GetNamedItem("puid").Value;
+                newItem.filename = node.FirstChild.Value;
+                resultList.Add(newItem);
+
+                node = node.NextSibling;
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenbeZo
+{
+    public interface IBradevexAlbumInformationByMBID
+    {
+        string GetAlbumResultByMBID(string id, string albumName, bool isPUID, bool noDialogs);
+    }
+}

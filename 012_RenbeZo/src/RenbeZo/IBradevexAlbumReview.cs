@@ -1,0 +1,7 @@
+namespace RenbeZo
+{
+    public interface IBradevexAlbumReview
+    {
+        string GetAlbumReview(string title, string artist);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenbeZo
+{
+    public interface IBradevexArtistInformationByMBID
+    {
+        string GetArtistResultByMBID(string id, bool isPUID);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenbeZo
+{
+    public interface IBradevexAudioCDInformation
+    {
+        string GetAudioCDInformation(string cdDrive);
+    }
+}

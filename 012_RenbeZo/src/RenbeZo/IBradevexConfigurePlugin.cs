@@ -1,0 +1,13 @@
+namespace RenbeZo
+{
+    public static class BradevexPluginConstants
+    {
+        public const int PLUGIN_CONFIG_OK = 0;
+        public const int PLUGIN_CONFIG_CANCEL = 1;
+    }
+
+    public interface IBradevexConfigurePlugin
+    {
+        int ConfigurePlugin();
+    }
+}

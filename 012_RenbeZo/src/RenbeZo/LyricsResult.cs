@@ -1,0 +1,36 @@
+using System;
+using Lornevik.APIs.APIBase.Audio;
+using System.Xml.Serialization;
+
+namespace RenbeZo
+{
+    [XmlRoot("lyrics")]
+    public class LyricsResult
+    {
+        private bool isEmpty = true;
+
+        private CDATA lyrics;
+
+        public LyricsResult()
+        {
+            lyrics = new CDATA();
+        }
+
+        public bool IsEmpty
+        {
+            get { return isEmpty; }
+            set { isEmpty = value; }
+        }
+
+        [XmlElement("framework-version")]
+        public int PluginFrameworkVersion { get; set; }
+
+        [XmlElement("data", Type = typeof(CDATA))]
+        public CDATA Lyrics
+        {
+            get { return lyrics; }
+            set { lyrics = value; }
+        }
+
+    }
+}

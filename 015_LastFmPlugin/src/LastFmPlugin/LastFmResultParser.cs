@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Xml.Linq;
+
+using Lornevik.APIs.APIBase;
+using Lornevik.APIs.APIBase.Audio.Relations;
+using Lornevik.BrilaLix.ResultTypes;
+using Lornevik.Utils;
+
+namespace LastFmPlugin
+{
+    public class LastFmResultParser
+    {
+        public static void GetArtistInfoFromXDoc(XDocument xdoc, BradevexPluginResult res)
+        {
+            res.Artist.IsEmpty = false;
+            res.Artist.Name = xdoc.Element("lfm").Element("artist").Element("name").Value;
+
+            var thumbsLinq = from images in xdoc.Element("lfm").Element("artist").Elements("image")
+                             select new { size = images.Attribute("size").Value, url = images.Value };
+
+            string spctr = string.Empty;
+            string spcframe = string.Empty;
+            string ppcframe = string.Empty;
+            string pctr = string.Empty;
+            string gppctr = string.Empty;
+
+            foreach (var thumb in thumbsLinq) {
+                if (thumb.size == "mega") gppctr = thumb.url;
+                else if (thumb.size == "extralarge") pctr = thumb.url;
+                else if (thumb.size == "large") spctr = thumb.url;
+                else if (thumb.size == "medium") spcframe = thumb.url;
+                else if (thumb.size == "small") ppcframe = thumb.url;
+            }
+
+            string urlToUse = string.Empty;
+            if (gppctr != string.Empty) urlToUse = gppctr;
+            else if (pctr != string.Empty) urlToUse = pctr;
+            else if (spctr != string.Empty) urlToUse = spctr;
+            else if (spcframe != string.Empty) urlToUse = spcframe;
+            else if (ppcframe != string.Empty) urlToUse = ppcframe;
+
+            string tmppath = Path.GetTempPath() + Path.GetFileName(urlToUse);
+
+            if (WebUtils.GetImageFromURL(urlToUse, ref tmppath)) {
+                res.Artist.PictureFile = tmppath;
+            }
+
+            CDATA artBio = new CDATA(xdoc.Element("lfm").Element("artist").Element("bio").Element("content").Value);
+            res.Artist.Biography = artBio;
+
+            string lfmurlsimilar = string.Format("http://ws.audioscrobbler.com/2.0/?method=artist.getsimilar&artist={0}&api_key={1}",
+                HttpUtility.UrlEncode(res.Artist.Name), "YOUR_LASTFM_API_KEY");
+        
+            xdoc = XDocument.Load(lfmurlsimilar);
+
+            // Match is not locale dependant
+            System.Globalization.NumberFormatInfo ni = new System.Globalization.NumberFormatInfo();
+            ni.NumberDecimalSeparator = ".";
+            
+            // Filter out the match percentage <= 60%          
+            var artistsLinq = from artists in xdoc.Descendants("artist")
+                              where float.Parse(artists.Element("match").Value, ni) > 0.6
+                              select new { name = artists.Element("name").Value, 
+                                           match = artists.Element("match").Value,
+                                           images = from images in artists.Elements("image")
+                                                    select new { size = images.Attribute("size").Value,
+                                                                 url = images.Value }};
+
+            foreach (var artist in artistsLinq) {
+                RelationItem ri = new RelationItem(artist.name, 1);
+                res.Artist.RelationList.Add(ri);
+            }
+        }
+    }
+}

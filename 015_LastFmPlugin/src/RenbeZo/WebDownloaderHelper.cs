@@ -1,0 +1,35 @@
+using System.IO;
+using System.Net;
+using System.Text;
+
+namespace RenbeZo
+{
+    public static class WebDownloaderHelper
+    {
+        public static string DownloadDataFromURL(string url)
+        {
+            StringBuilder sb = new StringBuilder();
+            byte[] buf = new byte[8192];
+
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+            request.Timeout = 4000;
+            HttpWebResponse response = (HttpWebResponse)request.GetResponse();  
+            Stream resstream = response.GetResponseStream();  
+            string str = null;  
+            int count = 0;  
+
+            do  
+            {  
+                count = resstream.Read(buf, 0, buf.Length);  
+                if (count != 0)  
+                {  
+                    str = Encoding.ASCII.GetString(buf, 0, count);  
+                    sb.Append(str);  
+                }  
+            }  
+            while (count > 0);
+
+            return sb.ToString();
+        }
+    }
+}
