@@ -1,8 +1,6 @@
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System;
-using GradientPanelLib;
-using NetLM;
 
 namespace RalnoNia.LicenceManagerNet
 {

@@ -53,7 +53,7 @@ namespace GoogleImagePlugin
 			        matchInfo.Description = image.Description;
 			        matchInfo.Width = image.Width;
 			        matchInfo.Height = image.Height;
-			        matchInfo.ImageType = (byte) (ImageTypes.ITYPE_COVERART_FRONT);
+			        matchInfo.ImageType = (byte) (BradevexPictureType.Front);
 			        matchInfo.Source = "Google";
 
 	                bool rslt = callback.NotifyClient(matchInfo);

@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
+#if OLD_PLUGIN_CALLBACK // the older BradevexPluginCallback repeats the one in BradevexPluginManager.cs
 using Lornevik.BrilaLix.APIs;
+#endif
 using Lornevik.BrilaLix.Interfaces;
 
 namespace RenbeZo
@@ -13,6 +15,7 @@ namespace RenbeZo
         [DispId(1)] bool NotifyClient(IBradevexImageMatchInfoCOM imageMatch);
     }
 
+#if OLD_PLUGIN_CALLBACK
     class BradevexPluginCallback : IBradevexPluginCallback
     {
         IBradevexPluginCOMCallback _callback = null;
@@ -36,4 +39,6 @@ namespace RenbeZo
 
         #endregion
     }
+#endif
+
 }

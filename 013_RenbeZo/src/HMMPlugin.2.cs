@@ -32,7 +32,7 @@ namespace RenbeZo
     }
 
 
-    class HMMPlugin : IBradevexPlugin
+    partial class HMMPlugin : IBradevexPlugin
     {
         public string PluginName { get; set; }
         public string PluginVersion { get; set; }

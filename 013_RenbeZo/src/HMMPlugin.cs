@@ -10,24 +10,7 @@ namespace RenbeZo
 	/// Wrapper for IMDPlugins
 	/// </summary>
 	[ComVisible(false)]
-	public class HMMPlugin 
+	public partial class HMMPlugin 
 	{
-		public string PluginName;
-		public string PluginVersion;
-		public bool SupportsConfig;
-		public bool SupportsAudioCD;
-		public bool SupportsMultiDownloadArtist;
-		public bool SupportsMultiDownloadAlbum;
-		public string filename;
-		public bool SupportsTrackInfoEx;
-		public bool SupportsLyricsEx;
-		public bool SupportsArtistInfoEx;
-		public bool SupportsAudioCDEx;
-		public bool SupportsAlbumReview;
-		public int InternalPluginType;
-		public bool SupportsArtistInfoByMBID;
-		public bool SupportsAlbumInfoByMBID;
-		public bool SupportsLabelInfoEx;
-		public bool SupportsMultiDownloadLabel;
 	}
 }

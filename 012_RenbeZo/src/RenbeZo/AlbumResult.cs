@@ -5,7 +5,9 @@ using Lornevik.APIs.APIBase.Audio;
 using Lornevik.APIs.APIBase.Audio.Relations;
 using System.Xml.Serialization;
 
-namespace RenbeZo
+using Lornevik.APIs.APIBase;
+
+namespace Lornevik.BrilaLix.ResultTypes
 {
     [XmlRoot("album")]
     public class AlbumResult

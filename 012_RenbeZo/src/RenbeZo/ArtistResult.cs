@@ -5,7 +5,9 @@ using Lornevik.APIs.APIBase.Audio;
 using System.Xml.Serialization;
 using Lornevik.APIs.APIBase.Audio.Relations;
 
-namespace RenbeZo
+using Lornevik.APIs.APIBase;
+
+namespace Lornevik.BrilaLix.ResultTypes
 {
     [XmlRoot("artist")]
     public class ArtistResult

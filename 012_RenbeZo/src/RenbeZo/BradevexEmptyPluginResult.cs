@@ -1,4 +1,4 @@
-namespace RenbeZo
+namespace Lornevik.BrilaLix.ResultTypes
 {
     public class BradevexEmptyPluginResult
     {

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace RenbeZo
+namespace Lornevik.BrilaLix
 {
     public struct BradevexImageMatchInfo
     {

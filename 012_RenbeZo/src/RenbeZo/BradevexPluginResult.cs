@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 using System.IO;
 
-namespace RenbeZo
+namespace Lornevik.BrilaLix.ResultTypes
 {
     public class BradevexPluginResult
     {

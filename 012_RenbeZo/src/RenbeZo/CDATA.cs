@@ -4,7 +4,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 
-namespace RenbeZo
+namespace Lornevik.APIs.APIBase
 {
     /// <summary>
     /// Allows CDATA to be serialized. Though you will never want to used it normally.

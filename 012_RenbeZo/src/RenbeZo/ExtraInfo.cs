@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-namespace RenbeZo
+namespace Lornevik.BrilaLix.Helpers
 {
     public class ExtraTrackInfoItem
     {

@@ -1,4 +1,4 @@
-namespace RenbeZo
+namespace Lornevik.APIs.APIBase.Audio.Relations
 {
     public class InvolvedPersonItem
     {

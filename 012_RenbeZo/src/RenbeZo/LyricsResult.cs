@@ -2,7 +2,9 @@ using System;
 using Lornevik.APIs.APIBase.Audio;
 using System.Xml.Serialization;
 
-namespace RenbeZo
+using Lornevik.APIs.APIBase;
+
+namespace Lornevik.BrilaLix.ResultTypes
 {
     [XmlRoot("lyrics")]
     public class LyricsResult

@@ -4,7 +4,7 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Drawing;
 
-namespace RenbeZo
+namespace Lornevik.Utils
 {
     public class WebDownload : WebClient
     {

@@ -6,6 +6,14 @@ namespace Lornevik.BrilaLix.BaseTypes
     public enum BradevexPluginType
     {
         ExternalPlugin,
-        InternalPlugin
+        InternalPlugin,
+
+        // The plug-ins' own names: all are external DLL plug-ins
+        eMusicInformation = ExternalPlugin,
+        TrackInformation = ExternalPlugin,
+        WebImage = ExternalPlugin,
+        plugintypeCoreMetadata = ExternalPlugin,
+        MetaDataSource = ExternalPlugin,
+        Source = ExternalPlugin
     }
 }
