@@ -1,7 +1,7 @@
 // STAND-IN: stands in for the online services that the code calls (musicbrainz.org, api.acoustid.org,
 // api.discogs.com, ws.audioscrobbler.com, ajax.googleapis.com, search.yahooapis.com, developer.echonest.com,
 // api.7digital.com and image hosts). It is reached as an HTTP proxy (http_proxy=http://127.0.0.1:PORT, or
-// WebRequest.DefaultWebProxy in a test) and computes each answer from its own data file, data.xml.
+// WebRequest.DefaultWebProxy in a test) and computes each answer from its own data, the files in data/.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -17,9 +17,10 @@ using System.Xml.Linq;
 namespace WebServices
 {
     /// <summary>
-    /// Marks a static method Answer M(Request) that answers the requests to one host ("*": any other host)
+    /// Marks a static method Answer M(Request) that answers the requests to one host ("*": any other host);
+    /// several may serve one host, each answering null to what is not its own
     /// </summary>
-    [AttributeUsage(AttributeTargets.Method)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public class ServesAttribute : Attribute
     {
         public ServesAttribute(string host)
@@ -68,12 +69,12 @@ namespace WebServices
 
     public static class WebServer
     {
-        private static readonly Dictionary<string, MethodInfo> Services = typeof(WebServer).Assembly.GetTypes()
+        private static readonly ILookup<string, MethodInfo> Services = typeof(WebServer).Assembly.GetTypes()
             .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-            .Where(m => m.GetCustomAttribute<ServesAttribute>() != null)
-            .ToDictionary(m => m.GetCustomAttribute<ServesAttribute>().Host, StringComparer.OrdinalIgnoreCase);
+            .SelectMany(m => m.GetCustomAttributes<ServesAttribute>().Select(a => new { a.Host, Method = m }))
+            .ToLookup(s => s.Host, s => s.Method, StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>The data file that every answer is computed from</summary>
+        /// <summary>The data that every answer is computed from: the elements of the files in data/</summary>
         public static XElement Data { get; private set; }
 
         /// <summary>The write calls received, one line each, in order</summary>
@@ -81,7 +82,8 @@ namespace WebServices
 
         public static HttpListener Start(int port)
         {
-            Data = XElement.Load(Path.Combine(Path.GetDirectoryName(typeof(WebServer).Assembly.Location), "data.xml"));
+            string folder = Path.Combine(Path.GetDirectoryName(typeof(WebServer).Assembly.Location), "data");
+            Data = new XElement("data", Directory.GetFiles(folder, "*.xml").SelectMany(f => XElement.Load(f).Elements()));
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://*:{0}/", port)); // proxy requests name other hosts
             listener.Start();
@@ -115,12 +117,10 @@ namespace WebServices
                 };
                 if (context.Request.ContentType != null && context.Request.ContentType.StartsWith("application/x-www-form-urlencoded"))
                     request.Query.Add(HttpUtility.ParseQueryString(request.Body));
-                MethodInfo service;
-                if (!Services.TryGetValue(request.Host, out service) && !Services.TryGetValue("*", out service))
-                    answer = Answer.NotFound();
-                else
-                    lock (Data)
-                        answer = (Answer)service.Invoke(null, new object[] { request });
+                lock (Data)
+                    answer = Services[request.Host].Concat(Services["*"])
+                        .Select(service => (Answer)service.Invoke(null, new object[] { request }))
+                        .FirstOrDefault(a => a != null) ?? Answer.NotFound();
             }
             catch (Exception e)
             {
