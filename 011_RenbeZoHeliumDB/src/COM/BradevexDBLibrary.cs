@@ -6,7 +6,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using Helium.Models;
-using Helium.Models.Types;
+using Helium.Model;
 using IMDBComLibrary;
 using RenbeZo.Helium.DB.Data;
 using RenbeZo.Helium.DB.Data.WS;

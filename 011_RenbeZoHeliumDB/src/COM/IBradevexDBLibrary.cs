@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using RenbeZo.Helium.DB.Import;
-using Helium.Models.Types;
+using Helium.Model;
 
 namespace RenbeZo.Helium.DB.COM
 {

@@ -64,27 +64,51 @@ namespace RenbeZo.Helium.DB.Schema
             { "INTEGER PRIMARY KEY AUTOINCREMENT", "INTEGER", "INTEGER", "INTEGER", "TEXT", "TEXT", "BLOB", "DATETIME" };
 
         /// <summary>
-        /// The CREATE TABLE statements of the schema in the dialect of the database type.
+        /// The schema's tables with their column definitions, in the dialect of the database type.
         /// </summary>
-        public static List<String> CreateStatements(DatabaseType databaseType)
+        public static Dictionary<String, List<String>> Definitions(DatabaseType databaseType)
         {
             String[] types = databaseType == DatabaseType.MySql ? MySql
                 : databaseType == DatabaseType.SQLCompact ? SqlCompact
                 : databaseType == DatabaseType.Access ? Access
                 : databaseType == DatabaseType.SQLite ? Sqlite : SqlServer;
-            List<String> result = new List<String>();
+            Dictionary<String, List<String>> result = new Dictionary<String, List<String>>();
             foreach (String table in Tables)
             {
-                String sql = " " + table.Replace("(", " ( ").Replace(",", " , ").Replace(")", " ) ") + " ";
-                for (int i = 0; i < Words.Length; i++)
-                    sql = sql.Replace(" " + Words[i] + " ", " " + types[i] + " ");
-                if (databaseType == DatabaseType.Access)
-                    sql = sql.Replace(" NOT NULL DEFAULT 0", " DEFAULT 0 NOT NULL");
-                while (sql.Contains("  "))
-                    sql = sql.Replace("  ", " ");
-                result.Add("CREATE TABLE" + sql.Replace(" , ", ", ").Replace(" ( ", " (").Replace(" ) ", ")").TrimEnd());
+                Int32 open = table.IndexOf('(');
+                List<String> columns = new List<String>();
+                foreach (String column in table.Substring(open + 1, table.Length - open - 2).Split(new[] { ", " }, StringSplitOptions.None))
+                {
+                    String[] words = column.Split(' ');
+                    for (int i = 1; i < words.Length; i++)
+                        if (Array.IndexOf(Words, words[i]) >= 0)
+                            words[i] = types[Array.IndexOf(Words, words[i])];
+                    String definition = String.Join(" ", words);
+                    columns.Add(databaseType == DatabaseType.Access ? definition.Replace("NOT NULL DEFAULT 0", "DEFAULT 0 NOT NULL") : definition);
+                }
+                result.Add(table.Substring(0, open - 1), columns);
             }
             return result;
+        }
+
+        /// <summary>
+        /// The CREATE TABLE statements of the schema in the dialect of the database type.
+        /// </summary>
+        public static List<String> CreateStatements(DatabaseType databaseType)
+        {
+            List<String> result = new List<String>();
+            foreach (KeyValuePair<String, List<String>> table in Definitions(databaseType))
+                result.Add("CREATE TABLE " + table.Key + " (" + String.Join(", ", table.Value) + ")");
+            return result;
+        }
+
+        /// <summary>
+        /// The statement that adds a column (its definition as Definitions gives it) to a table.
+        /// </summary>
+        public static String AddColumnStatement(DatabaseType databaseType, String table, String definition)
+        {
+            Boolean sqlServer = databaseType == DatabaseType.SQLServer || databaseType == DatabaseType.SQLServerExpress || databaseType == DatabaseType.SQLCompact;
+            return "ALTER TABLE " + table + (sqlServer ? " ADD " : " ADD COLUMN ") + definition;
         }
 
         /// <summary>
@@ -92,10 +116,7 @@ namespace RenbeZo.Helium.DB.Schema
         /// </summary>
         public static List<String> TableNames()
         {
-            List<String> result = new List<String>();
-            foreach (String table in Tables)
-                result.Add(table.Substring(0, table.IndexOf(' ')));
-            return result;
+            return new List<String>(Definitions(DatabaseType.MySql).Keys);
         }
     }
 }

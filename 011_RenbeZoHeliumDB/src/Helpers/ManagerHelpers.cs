@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace RenbeZo.Helium.DB.Helpers
+{
+    public static class ManagerHelpers
+    {
+        /// <summary>
+        /// A command on the connection whose parameters @p0, @p1, ... take the values given.
+        /// </summary>
+        public static IDbCommand Command(IDbConnection connection, String sql, params Object[] values)
+        {
+            IDbCommand command = connection.CreateCommand();
+            command.CommandText = sql;
+            for (int i = 0; i < values.Length; i++)
+            {
+                IDbDataParameter parameter = command.CreateParameter();
+                parameter.ParameterName = "@p" + i;
+                parameter.Value = values[i] ?? DBNull.Value;
+                command.Parameters.Add(parameter);
+            }
+            return command;
+        }
+
+        /// <summary>
+        /// Creates the default smart playlists of a user (tblPlaylists, PlaylistType 1) with their rules (tblPlaylistSource).
+        /// </summary>
+        public static void CreateDefaultSmps(IDbConnection connection, Int32 userId)
+        {
+            String[][] playlists =
+            {
+                new[] { "Favourite tracks", "Rating", ">=", "4" },
+                new[] { "Recently added", "AddedDate", "inlast", "30" },
+                new[] { "Most played", "PlayCount", ">", "0" },
+                new[] { "Never played", "PlayCount", "=", "0" }
+            };
+            using (connection)
+            {
+                connection.Open();
+                foreach (String[] playlist in playlists)
+                {
+                    Command(connection, "INSERT INTO tblPlaylists (User_ID, PlaylistName, PlaylistType, MaxItems, CreatedDate) VALUES (@p0, @p1, 1, 25, @p2)",
+                            userId, playlist[0], DateTime.Now).ExecuteNonQuery();
+                    Object id = Command(connection, "SELECT MAX(Playlist_ID) FROM tblPlaylists WHERE User_ID = @p0", userId).ExecuteScalar();
+                    Command(connection, "INSERT INTO tblPlaylistSource (Playlist_ID, SourceField, SourceOperator, SourceValue) VALUES (@p0, @p1, @p2, @p3)",
+                            Convert.ToInt32(id), playlist[1], playlist[2], playlist[3]).ExecuteNonQuery();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The user's own names of the release types (index = release type), kept in tbltemplates
+        /// (TemplateType 'releasetypes', TemplateName the user id, TemplateData the names separated by commas).
+        /// </summary>
+        public static List<String> GetCustomReleaseTypes(IDbConnection connection, Int32 userId)
+        {
+            using (connection)
+            {
+                connection.Open();
+                Object data = Command(connection, "SELECT TemplateData FROM tbltemplates WHERE TemplateType = 'releasetypes' AND TemplateName = @p0",
+                                      userId.ToString()).ExecuteScalar();
+                return data is String ? new List<String>(((String)data).Split(',')) : new List<String>();
+            }
+        }
+    }
+}
