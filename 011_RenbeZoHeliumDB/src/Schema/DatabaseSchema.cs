@@ -33,7 +33,7 @@ namespace RenbeZo.Helium.DB.Schema
                 "ArtistSortOrder STR, AlbumPath STR, AddedDate DATE, Genre STR, Country STR)",
             "tblDetail (Detail_ID COUNTER, Album_ID LONG, Parent_Detail_ID LONG, Artist_ID LONG, Title STR, Artist STR, ArtistSortOrder STR, Album STR, AlbumArtist STR, " +
                 "Subtitle STR, Remix STR, Genre STR, Publisher STR, Composer STR, Country STR, TrackNo SHORT, CDNo SHORT, SongLength LONG, Bitrate SHORT, " +
-                "RelYear SHORT, FileSize LONG, FileType STR, Path STR, FileName STR, AddedDate DATE, Hidden BYTE NOT NULL DEFAULT 0)",
+                "RelYear SHORT, FileSize LONG, FileType STR, Path STR, FileName STR, AddedDate DATE, Hidden BYTE NOT NULL DEFAULT 0, Lyrics MEMO)",
             "tblRating (Detail_ID LONG NOT NULL, User_ID LONG NOT NULL, Rating BYTE NOT NULL DEFAULT 0, PlayCount LONG NOT NULL DEFAULT 0, LastPlayed DATE, " +
                 "Favourite BYTE NOT NULL DEFAULT 0)",
             "tblArtistRating (Artist_ID LONG NOT NULL, User_ID LONG NOT NULL, Rating BYTE NOT NULL DEFAULT 0, Favourite BYTE NOT NULL DEFAULT 0)",
