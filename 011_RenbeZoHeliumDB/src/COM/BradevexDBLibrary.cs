@@ -288,7 +288,7 @@ namespace RenbeZo.Helium.DB.COM {
         doc.XmlResolver = null;
         doc.LoadXml(xml);
         XmlNode node = doc.FirstChild;
-        node = node.NextSibling;
+        node = doc.DocumentElement;
         String jsonText = JsonConvert.SerializeXmlNode(node);
 
         return jsonText;

@@ -414,13 +414,29 @@ namespace RenbeZo.Helium.DB.Services
         }
 
         /// <summary>
-        /// The tracks of the user's playlist, in the playlist's order.
+        /// The tracks of the user's playlist in its order or, for a smart playlist, the tracks its rules
+        /// (field, operator, value; "inlast" a count of days) select, at most MaxItems.
         /// </summary>
         public List<TrackListItem> GetTracksFromPlaylist(Int32 userId, Int32 playlistId, IDbConnection connection)
         {
-            return TrackList(connection, userId, "d.Detail_ID IN (SELECT s.Detail_ID FROM tblPlaylistSource s INNER JOIN tblPlaylists p ON p.Playlist_ID = s.Playlist_ID " +
-                "WHERE p.Playlist_ID = @p1 AND p.User_ID = @p2) ORDER BY (SELECT MIN(s.Position) FROM tblPlaylistSource s WHERE s.Playlist_ID = @p3 AND s.Detail_ID = d.Detail_ID)",
-                playlistId, userId, playlistId);
+            List<String[]> rules = WSHelpers.Query(connection, "SELECT s.SourceField, s.SourceOperator, s.SourceValue, p.MaxItems FROM tblPlaylistSource s " +
+                "INNER JOIN tblPlaylists p ON p.Playlist_ID = s.Playlist_ID WHERE p.Playlist_ID = @p0 AND p.User_ID = @p1 AND s.SourceField IS NOT NULL",
+                r => new[] { WSHelpers.Str(r, 0), WSHelpers.Str(r, 1), WSHelpers.Str(r, 2), WSHelpers.Str(r, 3) }, playlistId, userId);
+            if (rules.Count == 0)
+                return TrackList(connection, userId, "d.Detail_ID IN (SELECT s.Detail_ID FROM tblPlaylistSource s INNER JOIN tblPlaylists p ON p.Playlist_ID = s.Playlist_ID " +
+                    "WHERE p.Playlist_ID = @p1 AND p.User_ID = @p2) ORDER BY (SELECT MIN(s.Position) FROM tblPlaylistSource s WHERE s.Playlist_ID = @p3 AND s.Detail_ID = d.Detail_ID)",
+                    playlistId, userId, playlistId);
+            String where = "d.Parent_Detail_ID IS NULL";
+            List<Object> args = new List<Object>();
+            foreach (String[] rule in rules)
+            {
+                String column = rule[0] == "Rating" || rule[0] == "PlayCount" ? "COALESCE(r." + rule[0] + ", 0)" : "d." + rule[0];
+                where += " AND " + column + (rule[1] == "inlast" ? " >= " : " " + rule[1] + " ") + "@p" + (args.Count + 1);
+                args.Add(rule[1] == "inlast" ? (Object)DateTime.Now.AddDays(-Int32.Parse(rule[2])) : rule[2]);
+            }
+            List<TrackListItem> tracks = TrackList(connection, userId, where + " ORDER BY d.Artist, d.Album, d.TrackNo", args.ToArray());
+            Int32 maxItems = rules[0][3] == null ? 0 : Int32.Parse(rules[0][3]);
+            return maxItems > 0 ? tracks.Take(maxItems).ToList() : tracks;
         }
     }
 

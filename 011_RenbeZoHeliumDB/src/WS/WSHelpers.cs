@@ -22,31 +22,21 @@ namespace RenbeZo.Helium.DB.Helpers
         {
             List<T> result = new List<T>();
             Boolean open = connection.State == ConnectionState.Open;
-            using (IDbCommand command = connection.CreateCommand())
+            if (!open)
+                connection.Open();
+            try
             {
-                command.CommandText = sql;
-                for (int i = 0; i < args.Length; i++)
+                using (IDbCommand command = ManagerHelpers.Command(connection, sql, args))
+                using (IDataReader reader = command.ExecuteReader())
                 {
-                    IDbDataParameter parameter = command.CreateParameter();
-                    parameter.ParameterName = "@p" + i;
-                    parameter.Value = args[i];
-                    command.Parameters.Add(parameter);
+                    while (reader.Read())
+                        result.Add(item(reader));
                 }
+            }
+            finally
+            {
                 if (!open)
-                    connection.Open();
-                try
-                {
-                    using (IDataReader reader = command.ExecuteReader())
-                    {
-                        while (reader.Read())
-                            result.Add(item(reader));
-                    }
-                }
-                finally
-                {
-                    if (!open)
-                        connection.Close();
-                }
+                    connection.Close();
             }
             return result;
         }
