@@ -34,6 +34,7 @@ namespace Lornevik.APIs.APIBase.Audio
 
     public class AlbumInformation
     {
+        public bool IsEmpty { get; set; } = true;
         public string Title { get; set; }
         public string SortTitle { get; set; }
         public string Artist { get; set; }
@@ -82,6 +83,7 @@ namespace Lornevik.APIs.APIBase.Audio
         public string Composer { get; set; }
         public string RecordingMBID { get; set; }
         public string ArtistMBID { get; set; }
+        public string AlbumMBID { get; set; }
         public string Custom1 { get; set; }
         public string Custom2 { get; set; }
         public string Custom3 { get; set; }
