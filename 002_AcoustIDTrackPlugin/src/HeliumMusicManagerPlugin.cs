@@ -36,6 +36,20 @@ namespace AcoustIDTrackPlugin
             return string.Empty;
         }
 
+        public string GetTrackInformationSearch(string title, string artist, string extraData, int page)
+        {
+            // title holds the fingerprint xml; the result is read from it again, passed back as the item id
+            Lornevik.BrilaLix.ResultTypes.BradevexPluginResult result = new Lornevik.BrilaLix.ResultTypes.BradevexPluginResult();
+            foreach (AcoustIDRecording recording in new AcoustIDClient().GetRecordingFromFingerprint(MusicBrainzInputHelper.ParseMBInput(title)))
+            {
+                if (!string.IsNullOrEmpty(recording.RecordingMBID))
+                {
+                    result.SearchResults.ResultList.Add(new Lornevik.BrilaLix.ResultTypes.SearchResultItem { Title = recording.Artist + " - " + recording.Title, ID = title, Data = recording.RecordingMBID });
+                }
+            }
+            return result.toXML();
+        }
+
         public string GetTrackInformationResult(string itemID, string data)
         {
             // parse out the xml data

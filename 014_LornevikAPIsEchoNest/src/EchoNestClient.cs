@@ -47,7 +47,7 @@ namespace Lornevik.APIs.EchoNest
                         Biographies = GetBiographies( e.Element("biographies").Elements("biography").Where(z => z.Element("truncated") == null) ),
                         News = GetNews( e.Element("news").Elements("news") ),
                         Reviews = GetReviews( e.Element("reviews").Elements("review") ),
-                        URLList = GetUrls( e.Element("urls").Elements("urls") ),
+                        URLList = GetUrls( e.Element("urls").Elements() ),
                         TwitterID = GetForeignIdByCatalog( e.Element("foreign_ids").Elements("foreign_id"), "twitter" ),
                         SevenDigitalArtistId = GetForeignIdByCatalog( e.Element("foreign_ids").Elements("foreign_id"), EN_CATALOG_ID ),
                         FacebookArtistId = GetForeignIdByCatalog( e.Element("foreign_ids").Elements("foreign_id"), "facebook" )

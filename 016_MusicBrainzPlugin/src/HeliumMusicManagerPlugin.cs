@@ -60,7 +60,7 @@ public class HeliumMusicManagerPlugin : IBradevexPluginInterface, IBradevexTrack
     public string GetTrackInformationSearch(string title, string artist, string extraData, int page)
     {
         List<ExtraTrackInfoItem> extraTrackInfoList = null;
-        ExtraInfo.ParseExtraInfo(extraData, ref extraTrackInfoList);
+        ExtraInfo.ParseExtraInfo(extraData, out extraTrackInfoList);
 
         BradevexPluginResult tempResult = new BradevexPluginResult();
         MBTrackResult results = new MBTrackResult();
