@@ -73,7 +73,7 @@ namespace RenbeZo.Helium.DB.Data
         public String GetMIBDiscoverArtistsPageSimilar(String artist, Int32 userId, String xmlData)
         {
             Dictionary<String, MibRow> library = Rows(Artists, userId).GroupBy(r => MibXml.Text(r["name"]).ToLowerInvariant()).ToDictionary(g => g.Key, g => g.First());
-            return Doc("discoverartistssimilar", new XElement("artist", artist), List("similar", "artist", Similar(xmlData, "artist").Select(e =>
+            return Doc("discoverartistssimilar", new XElement("value", artist), List("similar", "artist", Similar(xmlData, "artist").Select(e =>
             {
                 MibRow row;
                 library.TryGetValue(NameOf(e).ToLowerInvariant(), out row);
@@ -159,7 +159,8 @@ namespace RenbeZo.Helium.DB.Data
             ArtistInformation info = client.GetArtistInformationByMBID(artistId) ?? new ArtistInformation();
             String sevenDigitalId = String.IsNullOrEmpty(info.SevenDigitalArtistId) ? client.Get7DigitalIdByMBID(artistId) : info.SevenDigitalArtistId;
             HashSet<String> albums = new HashSet<String>(Rows("SELECT a.AlbumName AS name FROM tblAlbums a WHERE a.Hidden = 0").Select(r => MibXml.Text(r["name"]).ToLowerInvariant()));
-            return Doc("onlineartist", MibXml.Row("artist", With(RowOf(info), "mbid", artistId)),
+            return Doc("onlineartist", MibXml.Row("artist", With(RowOf(info), "mbid", artistId)), One("libraryartist", Rows(Artists +
+                    " AND ar.Artist_ID IN (SELECT i.ReferenceID FROM tblID i WHERE i.IDType = @p1 AND i.ID = @p2)", 0, ArtistMbidType, artistId)),
                 List("biographies", "biography", info.Biographies.Select(RowOf)), List("news", "news", info.News.Select(RowOf)),
                 List("reviews", "review", info.Reviews.Select(RowOf)), List("urls", "url", info.URLList.Select(RowOf)), List("videos", "video", info.Videos.Select(RowOf)),
                 List("releases", "release", client.Get7DigitalReleases(sevenDigitalId, SevenDigitalStore).Select(r =>
