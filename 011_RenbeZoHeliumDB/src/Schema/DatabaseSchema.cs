@@ -22,7 +22,7 @@ namespace RenbeZo.Helium.DB.Schema
         {
             "tblVersion (DBVersion STR NOT NULL)",
             "tblUsers (User_ID COUNTER, UserName STR NOT NULL, UserPassword STR, IsDefault BYTE NOT NULL DEFAULT 0, CreatedDate DATE)",
-            "tblArtists (Artist_ID COUNTER, ArtistName STR NOT NULL, ArtistSortOrder STR, Country STR, Biography MEMO, ArtistPicturePath STR, Hidden BYTE NOT NULL DEFAULT 0)",
+            "tblArtists (Artist_ID COUNTER, ArtistName STR NOT NULL, ArtistSortOrder STR, Country STR, Biography MEMO, ArtistPicturePath STR, Formed SHORT, Disbanded SHORT, Hidden BYTE NOT NULL DEFAULT 0)",
             "tblGenreCategories (Category_ID COUNTER, CategoryName STR NOT NULL)",
             "tblGenreStyles (Style_ID COUNTER, Category_ID LONG, StyleName STR NOT NULL)",
             "tblGenres (Genre_ID COUNTER, GenreName STR NOT NULL, Style_ID LONG, Category_ID LONG)",
