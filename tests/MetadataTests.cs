@@ -25,9 +25,7 @@ namespace Backend.Tests
         private const string Stille = "<fingerprint duration=\"187\">AQADK1FXQQ5N7krys09DCgc0R95jbA6AbJV7poTWQx-16tdCTQnhXQJMWEjyPR-m</fingerprint>";
         private const string Unknown = "<fingerprint duration=\"200\">AQADunknownfingerprint</fingerprint>";
 
-        private static readonly object started = StartStandIn();
-
-        private static object StartStandIn()
+        static MetadataTests()
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -35,7 +33,6 @@ namespace Backend.Tests
             free.Stop();
             WebServices.WebServer.Start(port);
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
-            return port;
         }
 
         private static string Input(string content)
@@ -208,6 +205,7 @@ namespace Backend.Tests
         public void ResultsMergeAndSerialize()
         {
             Assert.Equal(string.Empty, new BradevexPluginResult().toXML());
+            Assert.Equal("<error>error</error>", new BradevexPluginResult { ErrorFetchingResult = true }.toXML());
 
             var first = new AlbumInformation { Title = "Frost", TotalCDs = 1 };
             first.TrackList.Add(new TrackInformation { Title = "Isbre", CurrentCD = 1, TotalTracks = "" });
