@@ -23,9 +23,10 @@ namespace Helium.DuplicateFinder.Dal
             switch (databaseType)
             {
                 case DatabaseType.Access:
-                case DatabaseType.SqlServer:
+                case DatabaseType.SQLServerExpress:
+                case DatabaseType.SQLServer:
                     return new SqlCommand(sql,(SqlConnection) connection);
-                case DatabaseType.SqlServerCe:
+                case DatabaseType.SQLCompact:
                     return new SqlCeCommand(sql,(SqlCeConnection) connection);
                 case DatabaseType.MySql:
                     return new MySqlCommand(sql,(MySqlConnection) connection);

@@ -19,18 +19,19 @@ namespace Helium.DuplicateFinder.Dal
         {
             switch (library.DatabaseType)
             {
-                case DatabaseType.SqlServer:
+                case DatabaseType.SQLServerExpress:
+                case DatabaseType.SQLServer:
                     return new SqlConnection(library.ConnectionString);
 
                 case DatabaseType.Access:
                     return new SqlConnection(library.ConnectionString);
 
-                case DatabaseType.SqlServerCe:
+                case DatabaseType.SQLCompact:
                     return new SqlCeConnection(library.ConnectionString);
 
                 case DatabaseType.MySql:
                     return new MySqlConnection(library.ConnectionString);
-                case DatabaseType.Sqlite:
+                case DatabaseType.SQLite:
                     break;
                 default:
                     return null;

@@ -33,7 +33,7 @@ namespace Helium.DuplicateFinder.Dal
         /// Sql to get all ids for track and tracks that belong to a duplicate album.
         /// </summary>
         public const string SqlGetIdsForDuplicateAlbums =
-            "SELECT tblDetail.Detail_ID, tblDetail.Album_ID, tblID.ID " +
+            "SELECT tblID.IDType, tblID.ID, tblDetail.Album_ID " +
             "FROM tblDetail " +
             "INNER JOIN tblID ON tblDetail.Detail_ID = tblID.ReferenceID " +
             "WHERE (tblID.IDType = 5) Order by tblDetail.Album_ID";
@@ -272,7 +272,7 @@ namespace Helium.DuplicateFinder.Dal
                     //
                     databaseId = databaseId.Replace("&#0;","");
                     int heliumId = DalUtils.GetInt(reader[2], -1);
-                    int albumId = DalUtils.GetInt(reader[3], -1);
+                    int albumId = reader.FieldCount > 3 ? DalUtils.GetInt(reader[3], -1) : -1;
 
                     ReferenceData dat = new ReferenceData
                                             {

@@ -113,17 +113,17 @@ namespace HeliumDuplicateFinderComLib
             get
             {
                 if (_dbType == 5)
-                    return Helium.Model.DatabaseType.oledb;
+                    return Helium.Model.DatabaseType.SQLCompact;
                 if (_dbType == 3)
-                    return Helium.Model.DatabaseType.odbc;
+                    return Helium.Model.DatabaseType.MySql;
                 if (_dbType == 2)
                 {
                     if (string.IsNullOrEmpty(_dbUser))
-                        return Helium.Model.DatabaseType.sqlexpress;
+                        return Helium.Model.DatabaseType.SQLServerExpress;
                     else
-                        return Helium.Model.DatabaseType.sqlserver;
+                        return Helium.Model.DatabaseType.SQLServer;
                 }
-                return Helium.Model.DatabaseType.oledb;
+                return Helium.Model.DatabaseType.SQLCompact;
 
             }
             set { }
