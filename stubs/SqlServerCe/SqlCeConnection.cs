@@ -1,5 +1,5 @@
 // STAND-IN: System.Data.SqlServerCe (SQL Server Compact, Windows only, not served): SqlCeConnection and
-// SqlCeCommand, handing on to SQLite through Mono.Data.Sqlite; the "Data Source" file is opened as an SQLite file.
+// SqlCeCommand and SqlCeDataReader, handing on to SQLite through Mono.Data.Sqlite; the "Data Source" file is opened as an SQLite file.
 using System.Data.Common;
 using Mono.Data.Sqlite;
 
@@ -49,8 +49,8 @@ namespace System.Data.SqlServerCe
         public void Cancel() { _inner.Cancel(); }
         public IDbDataParameter CreateParameter() { return _inner.CreateParameter(); }
         public int ExecuteNonQuery() { return _inner.ExecuteNonQuery(); }
-        public IDataReader ExecuteReader() { return _inner.ExecuteReader(); }
-        public IDataReader ExecuteReader(CommandBehavior behavior) { return _inner.ExecuteReader(behavior); }
+        public IDataReader ExecuteReader() { return new SqlCeDataReader(_inner.ExecuteReader()); }
+        public IDataReader ExecuteReader(CommandBehavior behavior) { return new SqlCeDataReader(_inner.ExecuteReader(behavior)); }
         public object ExecuteScalar() { return _inner.ExecuteScalar(); }
         public void Prepare() { _inner.Prepare(); }
         public void Dispose() { _inner.Dispose(); }
