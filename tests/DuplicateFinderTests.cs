@@ -89,6 +89,10 @@ namespace Backend.Tests
             preferences.SetValue("DatabasePassword", new RegistryConnector().EncryptDecryptPassword(Password).Select(c => (byte)c).ToArray());
             preferences.Close();
             paths.Close();
+            foreach (string file in new[] { "dupresult.dat", "dupalbumresult.dat" }.Select(f => Path.Combine(ResultFolder, f)).Where(File.Exists))
+            {
+                File.Delete(file);
+            }
             return new DupeFinderComLib.DupeFinderCom();
         }
 
