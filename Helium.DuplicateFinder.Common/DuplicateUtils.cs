@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Helium.Model;
@@ -25,7 +26,7 @@ namespace Helium.DuplicateFinder.Common
             Write(groups, path, a => new object[] { a.LibraryId, a.LibraryName, a.AlbumId, a.AlbumArtist, a.CombinedTitle, a.AlbumItems, a.Bitrate, a.AlbumPath });
         }
 
-        private static void Write<T>(List<List<T>> groups, string path, System.Func<T, object[]> fields)
+        private static void Write<T>(List<List<T>> groups, string path, Func<T, object[]> fields)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             using (var file = new StreamWriter(path, false))
