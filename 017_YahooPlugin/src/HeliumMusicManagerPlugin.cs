@@ -98,7 +98,7 @@ namespace YahooPlugin
                             info.Height = 0;
                         }
 
-                        info.ImageType = (byte)BradevexImageType.CoverArt;
+                        info.ImageType = (byte)BradevexPictureType.Front;
                         info.Source = "Yahoo";
 
                         if (!callback.NotifyClient(info))
