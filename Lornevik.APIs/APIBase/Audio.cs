@@ -146,6 +146,10 @@ namespace Lornevik.APIs.APIBase.Audio.Relations
             RelationType = relationType;
         }
 
+        public RelationItem(string artistName, int relationType) : this(artistName, relationType.ToString())
+        {
+        }
+
         public RelationItem(RelationItem src) : this(src.ArtistName, src.RelationType)
         {
         }

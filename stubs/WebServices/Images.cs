@@ -1,4 +1,4 @@
-// STAND-IN: stands in for the image services: any image URL (a blank PNG of the size that the URL names as WxH in
+// STAND-IN: stands in for the image services: any image URL (a blank PNG of the size that the URL names in
 // its path), the Google AJAX image search (ajax.googleapis.com/ajax/services/search/images, JSON) and the Yahoo
 // image search (search.yahooapis.com/ImageSearchService/V1/imageSearch, XML). The searches find the <image>
 // elements of data/images.xml whose description holds every word of the query.
@@ -16,7 +16,7 @@ namespace WebServices
 {
     public static class Images
     {
-        /// <summary>An image URL: a blank PNG of the size the path names (WxH), 100x100 when it names none</summary>
+        /// <summary>An image URL: a blank PNG of the size its path names</summary>
         [Serves("*")]
         public static Answer Picture(Request r)
         {
@@ -109,10 +109,16 @@ namespace WebServices
             return Regex.Matches(text, @"\w+").Cast<Match>().Select(m => m.Value);
         }
 
+        /// <summary>The size a URL names: a path segment WxH, else a segment N or Ns (a square, as Last.fm's image URLs), else 100x100</summary>
         private static Size SizeOf(string url)
         {
             Match m = Regex.Match(url, @"/(\d+)x(\d+)/");
-            return m.Success ? new Size(int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value)) : new Size(100, 100);
+            if (!m.Success)
+                m = Regex.Match(url, @"/(\d+)s?()/");
+            if (!m.Success)
+                return new Size(100, 100);
+            int width = int.Parse(m.Groups[1].Value);
+            return new Size(width, m.Groups[2].Value == string.Empty ? width : int.Parse(m.Groups[2].Value));
         }
     }
 }

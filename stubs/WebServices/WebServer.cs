@@ -82,7 +82,7 @@ namespace WebServices
 
         public static HttpListener Start(int port)
         {
-            string folder = Path.Combine(Path.GetDirectoryName(typeof(WebServer).Assembly.Location), "data");
+            string folder = Path.Combine(Path.GetDirectoryName(new Uri(typeof(WebServer).Assembly.CodeBase).LocalPath), "data"); // CodeBase: not the test runner's shadow copy
             Data = new XElement("data", Directory.GetFiles(folder, "*.xml").SelectMany(f => XElement.Load(f).Elements()));
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://*:{0}/", port)); // proxy requests name other hosts

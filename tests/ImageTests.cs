@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using RenbeZo;
+using WebServices;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>Jobs G1, Y1, M2 (and L1): image downloads and pictures through the plug-in manager, against the stand-in</summary>
+    public class ImageTests
+    {
+        private static readonly int Port = StartStandIn();
+        private readonly IBradevexPluginManager manager = new BradevexPluginManager();
+
+        public ImageTests()
+        {
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Port);
+            manager.Initialize(PluginManagerTests.PluginFolder);
+        }
+
+        private static int StartStandIn()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            WebServer.Start(port);
+            return port;
+        }
+
+        /// <summary>The host's callback: keeps each match, answers false once it holds as many as it wants</summary>
+        private class Matches : List<IBradevexImageMatchInfoCOM>, IBradevexPluginCOMCallback
+        {
+            public int Wanted = int.MaxValue;
+
+            public bool NotifyClient(IBradevexImageMatchInfoCOM imageMatch)
+            {
+                Add(imageMatch);
+                return Count < Wanted;
+            }
+
+            public string[] Descriptions
+            {
+                get { return this.Select(m => m.Description).ToArray(); }
+            }
+        }
+
+        private static Size SizeOf(string file)
+        {
+            using (Image image = Image.FromFile(file))
+                return image.Size;
+        }
+
+        [Fact]
+        public void GoogleDownloadsAlbumArtistAndLabelImagesPageByPage()
+        {
+            int google = PluginManagerTests.IndexOf(manager, "GoogleImage Plug-in");
+            var album = new Matches();
+            var artist = new Matches();
+            var artistPage2 = new Matches();
+            var label = new Matches();
+
+            manager.MultiDownloadAlbum(google, 0, "ABBA", "Arrival", album);
+            manager.MultiDownloadArtist(google, 0, "ABBA", artist);
+            manager.MultiDownloadArtist(google, 1, "ABBA", artistPage2);
+            manager.MultiDownloadLabel(google, 0, "Blue Note", label);
+
+            Assert.Equal(new[] { "ABBA - Arrival, front cover", "ABBA - Arrival, back cover", "ABBA Arrival vinyl label" }, album.Descriptions);
+            Assert.Equal("http://covers.example.org/abba/600x590/arrival-back.jpg", album[1].FullSizeURL);
+            Assert.Equal(new[] { 600, 590, 1 }, new[] { album[1].Width, album[1].Height, (int)album[1].ImageType });
+            Assert.Equal(new Size(150, 148), SizeOf(album[1].ThumbnailFile));
+            Assert.Equal(8, artist.Count);
+            Assert.Equal(new[] { "ABBA, band portrait 1976", "ABBA logo", "ABBA - Gold, front cover", "ABBA - Ring Ring, front cover" }, artistPage2.Descriptions);
+            Assert.Equal(new[] { "Blue Note Records label logo", "Blue Note Records 1500 series label" }, label.Descriptions);
+            Assert.All(label, m => Assert.Equal("Google", m.Source));
+        }
+
+        [Fact]
+        public void YahooDownloadsAlbumAndArtistImagesAndGetsTheSearchAnswer()
+        {
+            int yahoo = PluginManagerTests.IndexOf(manager, "Yahoo Plug-in");
+            var album = new Matches();
+            var artist = new Matches();
+
+            manager.MultiDownloadAlbum(yahoo, 0, "ABBA", "Arrival", album);
+            manager.MultiDownloadArtist(yahoo, 2, "Kraftwerk", artist);
+            Assembly plugin = Assembly.LoadFile(Path.Combine(PluginManagerTests.PluginFolder, "YahooPlugin.dll"));
+            dynamic downloader = plugin.CreateInstance("YahooPlugin.YahooDownloader");
+            string answer = downloader.getData("Polar Music");
+
+            Assert.Equal(new[] { "ABBA - Arrival, front cover", "ABBA - Arrival, back cover", "ABBA Arrival vinyl label" }, album.Descriptions);
+            Assert.Equal(new Size(120, 120), SizeOf(album[2].ThumbnailFile));
+            Assert.Equal(new[] { 500, 500 }, new[] { album[2].Width, album[2].Height });
+            Assert.Equal("Yahoo", album[2].Source);
+            // the plug-in passes the page as the first result position
+            Assert.Equal(new[] { "Kraftwerk - Trans-Europe Express, front cover", "Kraftwerk - The Man-Machine, front cover", "Kraftwerk live in Dusseldorf" },
+                artist.Descriptions);
+            Assert.Contains("<Summary>Polar Music label logo</Summary>", answer);
+            Assert.Contains("<Summary>Polar Music studio, Stockholm</Summary>", answer);
+        }
+
+        [Fact]
+        public void CallbackAnsweringFalseStopsTheDownload()
+        {
+            var google = new Matches { Wanted = 2 };
+            var yahoo = new Matches { Wanted = 1 };
+
+            manager.MultiDownloadArtist(PluginManagerTests.IndexOf(manager, "GoogleImage Plug-in"), 0, "ABBA", google);
+            manager.MultiDownloadArtist(PluginManagerTests.IndexOf(manager, "Yahoo Plug-in"), 0, "ABBA", yahoo);
+
+            Assert.Equal(new[] { "ABBA - Arrival, front cover", "ABBA - Arrival, back cover" }, google.Descriptions);
+            Assert.Equal(new[] { "ABBA - Arrival, front cover" }, yahoo.Descriptions);
+        }
+
+        [Fact]
+        public void DownloadPictureSavesPlainAndDiscogsImages()
+        {
+            string plain = manager.DownloadPicture("http://photos.example.com/1974/1024x768/abba-eurovision.jpg");
+            string discogs = manager.DownloadPicture("http://api-img.discogs.com/kX3=/fit-in/600x600/filters:strip_icc()/discogs-images/R-4711-1.jpg");
+            string missing = manager.DownloadPicture("http://photos.example.com/1974/notes.txt");
+
+            Assert.Equal(Path.Combine(Path.GetTempPath(), "abba-eurovision.png"), plain);
+            Assert.Equal(new Size(1024, 768), SizeOf(plain));
+            Assert.Equal(Path.Combine(Path.GetTempPath(), "R-4711-1.jpg"), discogs);
+            Assert.Equal(new Size(600, 600), SizeOf(discogs));
+            Assert.Equal(string.Empty, missing);
+        }
+    }
+}
