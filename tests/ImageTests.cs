@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -5,6 +6,10 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Lornevik.APIs.LastFM;
+using Lornevik.BrilaLix.Settings;
 using RenbeZo;
 using WebServices;
 using Xunit;
@@ -109,12 +114,85 @@ namespace Backend.Tests
         {
             var google = new Matches { Wanted = 2 };
             var yahoo = new Matches { Wanted = 1 };
+            var lastFm = new Matches { Wanted = 1 };
 
             manager.MultiDownloadArtist(PluginManagerTests.IndexOf(manager, "GoogleImage Plug-in"), 0, "ABBA", google);
             manager.MultiDownloadArtist(PluginManagerTests.IndexOf(manager, "Yahoo Plug-in"), 0, "ABBA", yahoo);
+            manager.MultiDownloadAlbum(PluginManagerTests.IndexOf(manager, "LastFm Plug-in"), 1, "Nordlys", "Frost", lastFm);
 
             Assert.Equal(new[] { "ABBA - Arrival, front cover", "ABBA - Arrival, back cover" }, google.Descriptions);
             Assert.Equal(new[] { "ABBA - Arrival, front cover" }, yahoo.Descriptions);
+            Assert.Equal(new[] { "Nordlys - Frost" }, lastFm.Descriptions);
+        }
+
+        [Fact]
+        public void LastFmDownloadsImagesAndFindsArtists()
+        {
+            int lastFm = PluginManagerTests.IndexOf(manager, "LastFm Plug-in");
+            var album = new Matches();
+            var artist = new Matches();
+
+            manager.MultiDownloadAlbum(lastFm, 1, "Nordlys", "Frost", album);
+            manager.MultiDownloadArtist(lastFm, 1, "Marta", artist);
+            XElement found = XElement.Parse(manager.GetArtistSearch(lastFm, "Nordlys", 1)).Descendants("result").Single();
+            XElement result = XElement.Parse(manager.GetArtistResult(lastFm, (string)found.Element("id"), (string)found.Element("details")));
+
+            Assert.Equal(new[] { "Nordlys - Frost", "Nordlys - Frost (Deluxe Edition)" }, album.Descriptions);
+            Assert.Equal("http://userserve-ak.last.fm/serve/500/frost.png", album[0].FullSizeURL);
+            Assert.Equal(new Size(500, 500), SizeOf(album[0].ThumbnailFile));
+            Assert.Equal(new[] { "Marta Solberg" }, artist.Descriptions);
+            Assert.Equal("6a1f3b7e-0b1c-4d2e-9f3a-1b2c3d4e5f60", (string)found.Element("data"));
+            Assert.Equal("Nordlys", (string)result.Element("name"));
+            Assert.Contains("Marta Solberg", (string)result.Element("biography"));
+            Assert.Equal("Marta Solberg", result.Descendants("ArtistName").Single().Value);
+            Assert.Equal(new Size(500, 500), SizeOf((string)result.Element("picture")));
+        }
+
+        [Fact]
+        public void LastFmFindsAlbumsByIdOrNameAndTracks()
+        {
+            int lastFm = PluginManagerTests.IndexOf(manager, "LastFm Plug-in");
+
+            XElement byId = XElement.Parse(manager.GetAlbumResultByMBID(lastFm, "<mbinput><releaseid>2b3c4d5e-6f70-4182-93a4-b5c6d7e8f9a0</releaseid></mbinput>", "", false, true));
+            XElement byName = XElement.Parse(manager.GetAlbumResultByMBID(lastFm, "<mbinput><artist>Nordlys</artist><album>Frost</album></mbinput>", "", false, true));
+            string unknown = manager.GetAlbumResultByMBID(lastFm, "<mbinput><artist>Nordlys</artist><album>Tine</album></mbinput>", "", false, true);
+            XElement found = XElement.Parse(manager.GetTrackInformationSearch(lastFm, "Frost (Deluxe Edition)", "Nordlys", "", 1)).Descendants("result").Single();
+            XElement tracks = XElement.Parse(manager.GetTrackInformationResult(lastFm, (string)found.Element("id"), ""));
+
+            Assert.Equal(new[] { "Stille Vann", "Marta Solberg", "2012" }, new[] { "title", "artist", "release-year" }.Select(e => (string)byId.Element(e)));
+            Assert.Equal(new[] { "Stille", "Havet" }, byId.Descendants("track").Select(t => (string)t.Element("title")));
+            Assert.Equal("0f1e2d3c-4b5a-4968-8776-a5b4c3d2e1f0", (string)byName.Element("mb-release-id"));
+            Assert.Equal(3, byName.Descendants("track").Count());
+            Assert.StartsWith("<empty>", unknown);
+            Assert.Equal("5 tracks", (string)found.Element("details"));
+            Assert.Equal(new[] { "Isbre", "Midnattssol", "Nordavind", "Isbre (live)", "Fjord" }, tracks.Descendants("track").Select(t => (string)t.Element("title")));
+        }
+
+        [Fact]
+        public void LastFmConfiguredLanguageChangesTheNextArtistSearch()
+        {
+            int lastFm = PluginManagerTests.IndexOf(manager, "LastFm Plug-in");
+            Assembly plugin = Assembly.LoadFile(Path.Combine(PluginManagerTests.PluginFolder, "LastFmPlugin.dll"));
+            int saved = new PluginSettings("lastfm-plugin-1.1.dat").GetInt("ActiveLanguage", 0);
+            try
+            {
+                foreach (string language in new[] { "de", "en" })
+                {
+                    dynamic form = plugin.CreateInstance("LastFmPlugin.LastFmConfigForm");
+                    ((Form)form).Controls.OfType<ComboBox>().Single().SelectedIndex = Array.IndexOf(LastFMClient.Languages, language);
+                    form.SaveSettings();
+                    form.Dispose();
+
+                    string details = XElement.Parse(manager.GetArtistSearch(lastFm, "Nordlys", 1)).Descendants("details").Single().Value;
+                    Assert.Contains(language == "de" ? "Nordlys ist eine norwegische Rockband" : "Nordlys is a Norwegian rock band", details);
+                }
+            }
+            finally
+            {
+                var settings = new PluginSettings("lastfm-plugin-1.1.dat");
+                settings.SetInt("ActiveLanguage", saved);
+                settings.Save();
+            }
         }
 
         [Fact]
