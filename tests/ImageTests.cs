@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -19,23 +17,12 @@ namespace Backend.Tests
     /// <summary>Jobs G1, Y1, M2 (and L1): image downloads and pictures through the plug-in manager, against the stand-in</summary>
     public class ImageTests
     {
-        private static readonly int Port = StartStandIn();
         private readonly IBradevexPluginManager manager = new BradevexPluginManager();
 
         public ImageTests()
         {
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Port);
+            StandIn.Use();
             manager.Initialize(PluginManagerTests.PluginFolder);
-        }
-
-        private static int StartStandIn()
-        {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            WebServer.Start(port);
-            return port;
         }
 
         /// <summary>The host's callback: keeps each match, answers false once it holds as many as it wants</summary>

@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -27,12 +25,7 @@ namespace Backend.Tests
 
         static MetadataTests()
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            WebServices.WebServer.Start(port);
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+            StandIn.Use();
         }
 
         private static string Input(string content)

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Xml.Linq;
 using Helium.Model;
 using MySql.Data.MySqlClient;
@@ -102,12 +100,7 @@ namespace Backend.Tests
             string similar = library.GetDiscoverArtistsPageSimilar("Radiohead", 1,
                 "<lfm><similarartists><artist><name>Portishead</name><match>0.9</match></artist><artist><name>Tricky</name></artist></similarartists></lfm>");
             Assert.Equal(new[] { "1", "0" }, Values(similar, "artist", "inlibrary"));
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            WebServer.Start(port);
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+            StandIn.Use();
             string album = library.GetMIBOnlineAlbum("555");
             Assert.Equal(new[] { "Isbre", "Midnattssol", "Nordavind" }, Values(album, "track", "title"));
             Assert.Equal(new[] { "1" }, Values(album, "album", "inlibrary"));

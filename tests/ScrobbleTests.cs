@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using ElviTor;
 using WebServices;
 using Xunit;
@@ -11,21 +9,9 @@ namespace Backend.Tests
     /// <summary>Bradevex.LastFMLib (ElviTor) as the host calls it, against the web-services stand-in</summary>
     public class ScrobbleTests
     {
-        private static readonly int Port = StartStandIn();
-
-        private static int StartStandIn()
-        {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            WebServer.Start(port);
-            return port;
-        }
-
         public ScrobbleTests()
         {
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Port);
+            StandIn.Use();
         }
 
         private static string[] Recorded(string start)
