@@ -1,5 +1,6 @@
 using System.IO;
 using System.Net;
+using Lornevik.APIs.APIBase.Net;
 
 namespace Lornevik.APIs.Discogs
 {
@@ -8,12 +9,10 @@ namespace Lornevik.APIs.Discogs
     /// </summary>
     public class DiscogsWebRequest
     {
-        public const string UserAgent = "HeliumMusicManager/11.0 +http://www.helium-music-manager.com";
-
         public HttpWebRequest Create(string url)
         {
             var request = (HttpWebRequest)WebRequest.Create(url);
-            request.UserAgent = UserAgent;
+            request.UserAgent = WebHelper.UserAgent;
             return request;
         }
 

@@ -33,14 +33,9 @@ namespace Lornevik.APIs.LastFM
 
         public string GetRawArtistInformationByName(string artist, int language, out string mbid)
         {
-            mbid = string.Empty;
-            string url = string.Format(BASE_URL, "artist.getinfo", string.Format("artist={0}&lang={1}", HttpUtility.UrlEncode(artist), Language(language)));
-            string xml = WebHelper.DownloadString(url);
-            XElement lfm = XElement.Parse(xml);
-            if ((string)lfm.Attribute("status") != "ok")
-                return string.Empty;
-            mbid = lfm.Element("artist").Element("mbid").GetStringValue();
-            return xml;
+            XElement lfm = Call("artist.getinfo", string.Format("artist={0}&lang={1}", HttpUtility.UrlEncode(artist), Language(language)));
+            mbid = lfm == null ? string.Empty : lfm.Element("artist").Element("mbid").GetStringValue();
+            return lfm == null ? string.Empty : lfm.ToString();
         }
 
         public AlbumInformation GetAlbumInformationByMBID(string mbid, int language)

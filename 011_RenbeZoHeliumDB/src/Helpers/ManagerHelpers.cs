@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace RenbeZo.Helium.DB.Helpers
 {
     public static class ManagerHelpers
     {
+        private static readonly String[] RuleOperators = { "=", "<>", "<", ">", "<=", ">=" };
+
         /// <summary>
         /// A command on the connection whose parameters @p0, @p1, ... take the values given.
         /// </summary>
@@ -21,6 +25,50 @@ namespace RenbeZo.Helium.DB.Helpers
                 command.Parameters.Add(parameter);
             }
             return command;
+        }
+
+        /// <summary>
+        /// Runs the query, its arguments bound to @p0, @p1, ... in order, and makes one item of each row.
+        /// </summary>
+        public static List<T> Query<T>(IDbConnection connection, String sql, Func<IDataRecord, T> item, params Object[] args)
+        {
+            List<T> result = new List<T>();
+            Boolean open = connection.State == ConnectionState.Open;
+            if (!open)
+                connection.Open();
+            try
+            {
+                using (IDbCommand command = ManagerHelpers.Command(connection, sql, args))
+                using (IDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                        result.Add(item(reader));
+                }
+            }
+            finally
+            {
+                if (!open)
+                    connection.Close();
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The condition of a smart playlist rule (field, operator =, <>, <, >, <=, >=, "contains" or "inlast" days, value)
+        /// on the tracks (d) and the user's ratings (r); its value is added to args, the query's parameters so far.
+        /// </summary>
+        public static String SmartPlaylistRule(String field, String op, Object value, List<Object> args)
+        {
+            op = op.ToLowerInvariant();
+            if (!Regex.IsMatch(field, "^[A-Za-z_]+$"))
+                throw new ArgumentException("Smart playlist field: " + field);
+            String column = field == "LastPlayed" ? "r.LastPlayed" : new[] { "Rating", "PlayCount", "Favourite" }.Contains(field) ? "COALESCE(r." + field + ", 0)" : "d." + field;
+            if (op == "inlast")
+                value = DateTime.Now.AddDays(-Convert.ToInt32(value));
+            else if (op == "contains")
+                value = "%" + value + "%";
+            args.Add(value);
+            return column + " " + (op == "inlast" ? ">=" : op == "contains" ? "LIKE" : RuleOperators.Contains(op) ? op : "=") + " @p" + (args.Count - 1);
         }
 
         /// <summary>

@@ -42,8 +42,6 @@ namespace RenbeZo.Helium.DB.Data
         /// <summary>tblID rows of this IDType hold an artist's MusicBrainz id (ReferenceID = Artist_ID)</summary>
         private const Int32 ArtistMbidType = 2;
 
-        private static readonly String[] RuleOperators = { "=", "<>", "<", ">", "<=", ">=" };
-
         private Int32 _activeTrackId;
 
         public String ArtistFilterChar { get; set; }
@@ -68,39 +66,13 @@ namespace RenbeZo.Helium.DB.Data
         /// </summary>
         private List<MibRow> Rows(String sql, params Object[] args)
         {
-            List<MibRow> rows = new List<MibRow>();
-            IDbConnection connection = ActiveConnection;
-            Boolean open = connection.State == ConnectionState.Open;
-            if (!open)
-                connection.Open();
-            try
+            return ManagerHelpers.Query(ActiveConnection, sql, reader =>
             {
-                using (IDbCommand command = connection.CreateCommand())
-                {
-                    command.CommandText = sql;
-                    for (Int32 i = 0; i < args.Length; i++)
-                    {
-                        IDbDataParameter parameter = command.CreateParameter();
-                        parameter.ParameterName = "@p" + i;
-                        parameter.Value = args[i] ?? DBNull.Value;
-                        command.Parameters.Add(parameter);
-                    }
-                    using (IDataReader reader = command.ExecuteReader())
-                        while (reader.Read())
-                        {
-                            MibRow row = new MibRow();
-                            for (Int32 i = 0; i < reader.FieldCount; i++)
-                                row.Add(reader.GetName(i), reader.IsDBNull(i) ? null : reader.GetValue(i));
-                            rows.Add(row);
-                        }
-                }
-            }
-            finally
-            {
-                if (!open)
-                    connection.Close();
-            }
-            return rows;
+                MibRow row = new MibRow();
+                for (Int32 i = 0; i < reader.FieldCount; i++)
+                    row.Add(reader.GetName(i), reader.IsDBNull(i) ? null : reader.GetValue(i));
+                return row;
+            }, args);
         }
 
         private String Doc(String name, params Object[] content)
@@ -382,7 +354,7 @@ namespace RenbeZo.Helium.DB.Data
             if (playlist.Count > 0 && Convert.ToInt32(playlist[0]["type"]) == 1)
             {
                 List<Object> args = new List<Object> { userId };
-                tracks = Rows(Tracks + String.Concat(sources.Select(s => " AND " + Rule(s, args))) + " ORDER BY d.Artist, d.Title", args.ToArray());
+                tracks = Rows(Tracks + String.Concat(sources.Select(s => " AND " + ManagerHelpers.SmartPlaylistRule(MibXml.Text(s["field"]), MibXml.Text(s["op"]), s["value"], args))) + " ORDER BY d.Artist, d.Title", args.ToArray());
                 Int32 max = Convert.ToInt32(playlist[0]["maxitems"] ?? 0);
                 tracks = max > 0 ? tracks.Take(max).ToList() : tracks;
             }
@@ -392,21 +364,6 @@ namespace RenbeZo.Helium.DB.Data
                 tracks = sources.SelectMany(s => all.Where(t => MibXml.Text(t["id"]) == MibXml.Text(s["id"]))).ToList();
             }
             return Doc("playlist", One("playlist", playlist), List("tracks", "track", tracks));
-        }
-
-        private static String Rule(MibRow source, List<Object> args)
-        {
-            String field = MibXml.Text(source["field"]), op = MibXml.Text(source["op"]).ToLowerInvariant();
-            if (!System.Text.RegularExpressions.Regex.IsMatch(field, "^[A-Za-z_]+$"))
-                throw new ArgumentException("Smart playlist field: " + field);
-            String column = field == "LastPlayed" ? "r.LastPlayed" : new[] { "Rating", "PlayCount", "Favourite" }.Contains(field) ? "COALESCE(r." + field + ", 0)" : "d." + field;
-            Object value = source["value"];
-            if (op == "inlast")
-                value = DateTime.Now.AddDays(-Convert.ToInt32(value));
-            else if (op == "contains")
-                value = "%" + value + "%";
-            args.Add(value);
-            return column + " " + (op == "inlast" ? ">=" : op == "contains" ? "LIKE" : RuleOperators.Contains(op) ? op : "=") + " @p" + (args.Count - 1);
         }
     }
 }

@@ -40,7 +40,7 @@ namespace RenbeZo.Helium.DB.Services
 
         protected static List<TrackListItem> TrackList(IDbConnection connection, Int32 userId, String where, params Object[] args)
         {
-            return WSHelpers.Query(connection, Tracks + where, r => new TrackListItem
+            return ManagerHelpers.Query(connection, Tracks + where, r => new TrackListItem
             {
                 ID = WSHelpers.Int(r, 0), Title = WSHelpers.Str(r, 1), Artist = WSHelpers.Str(r, 2), Album = WSHelpers.Str(r, 3),
                 AlbumID = WSHelpers.Int(r, 4), Genre = WSHelpers.Str(r, 5), Year = WSHelpers.Int(r, 6), TrackNo = WSHelpers.Int(r, 7),
@@ -50,7 +50,7 @@ namespace RenbeZo.Helium.DB.Services
 
         protected static List<AlbumListItem> AlbumList(IDbConnection connection, Int32 userId, String where, params Object[] args)
         {
-            return WSHelpers.Query(connection, Albums + where, r => new AlbumListItem
+            return ManagerHelpers.Query(connection, Albums + where, r => new AlbumListItem
             {
                 ID = WSHelpers.Int(r, 0), Name = WSHelpers.Str(r, 1), Artist = WSHelpers.Str(r, 2), Year = WSHelpers.Int(r, 3),
                 Publisher = WSHelpers.Str(r, 4), Genre = WSHelpers.Str(r, 5), Tracks = WSHelpers.Int(r, 6), Length = WSHelpers.Int(r, 7),
@@ -63,7 +63,7 @@ namespace RenbeZo.Helium.DB.Services
         /// </summary>
         protected static List<ArtistListItem> ArtistList(IDbConnection connection, Int32 userId, Boolean biography, String where, params Object[] args)
         {
-            return WSHelpers.Query(connection, String.Format(Artists, biography ? ", a.Biography" : "") + where, r => new ArtistListItem
+            return ManagerHelpers.Query(connection, String.Format(Artists, biography ? ", a.Biography" : "") + where, r => new ArtistListItem
             {
                 ID = WSHelpers.Int(r, 0), Name = WSHelpers.Str(r, 1), Country = WSHelpers.Str(r, 2), Tracks = WSHelpers.Int(r, 3),
                 Rating = WSHelpers.Int(r, 4), Biography = biography ? WSHelpers.Str(r, 5) : null
@@ -76,7 +76,7 @@ namespace RenbeZo.Helium.DB.Services
         protected static List<String> Letters(IDbConnection connection, String sql)
         {
             List<String> result = new List<String>();
-            foreach (String name in WSHelpers.Query(connection, sql, r => WSHelpers.Str(r, 0)))
+            foreach (String name in ManagerHelpers.Query(connection, sql, r => WSHelpers.Str(r, 0)))
             {
                 String letter = String.IsNullOrEmpty(name) ? null : name.Substring(0, 1).ToUpperInvariant();
                 if (letter != null && !result.Contains(letter))
@@ -92,7 +92,7 @@ namespace RenbeZo.Helium.DB.Services
         protected static List<String> Dates(IDbConnection connection, String format, String sql, params Object[] args)
         {
             List<String> result = new List<String>();
-            foreach (DateTime date in WSHelpers.Query(connection, sql, r => r.GetDateTime(0), args))
+            foreach (DateTime date in ManagerHelpers.Query(connection, sql, r => r.GetDateTime(0), args))
             {
                 String text = date.ToString(format, CultureInfo.InvariantCulture);
                 if (!result.Contains(text))
@@ -258,7 +258,7 @@ namespace RenbeZo.Helium.DB.Services
         /// </summary>
         public List<GenreListItem> GenreListItems(Int32 userId, String searchArg, IDbConnection connection)
         {
-            return WSHelpers.Query(connection, "SELECT g.GenreName, (SELECT COUNT(*) FROM tblDetail d WHERE d.Genre = g.GenreName AND d.Hidden = 0) " +
+            return ManagerHelpers.Query(connection, "SELECT g.GenreName, (SELECT COUNT(*) FROM tblDetail d WHERE d.Genre = g.GenreName AND d.Hidden = 0) " +
                 "FROM tblGenres g WHERE g.GenreName LIKE @p0 ORDER BY g.GenreName", r => new GenreListItem { Name = WSHelpers.Str(r, 0), Tracks = WSHelpers.Int(r, 1) }, searchArg + "%");
         }
 
@@ -285,7 +285,7 @@ namespace RenbeZo.Helium.DB.Services
         /// </summary>
         public List<String> PublisherListItems(String letter, IDbConnection connection)
         {
-            return WSHelpers.Query(connection, "SELECT PublisherName FROM tblPublishers WHERE Hidden = 0 AND PublisherName LIKE @p0 ORDER BY PublisherName",
+            return ManagerHelpers.Query(connection, "SELECT PublisherName FROM tblPublishers WHERE Hidden = 0 AND PublisherName LIKE @p0 ORDER BY PublisherName",
                 r => WSHelpers.Str(r, 0), letter + "%");
         }
     }
@@ -297,7 +297,7 @@ namespace RenbeZo.Helium.DB.Services
         /// </summary>
         public List<String> RatingValues(Int32 userId, IDbConnection connection)
         {
-            return WSHelpers.Query(connection, "SELECT DISTINCT Rating FROM tblRating WHERE User_ID = @p0 AND Rating > 0 ORDER BY Rating DESC", r => WSHelpers.Str(r, 0), userId);
+            return ManagerHelpers.Query(connection, "SELECT DISTINCT Rating FROM tblRating WHERE User_ID = @p0 AND Rating > 0 ORDER BY Rating DESC", r => WSHelpers.Str(r, 0), userId);
         }
 
         public List<TrackListItem> GetTracksFromRating(Int32 userId, Int32 rating, IDbConnection connection)
@@ -347,7 +347,7 @@ namespace RenbeZo.Helium.DB.Services
         /// </summary>
         public List<String> GetYears(Int32 userId, IDbConnection connection)
         {
-            return WSHelpers.Query(connection, "SELECT DISTINCT ReleaseYear FROM tblAlbums WHERE Hidden = 0 AND ReleaseYear > 0 ORDER BY ReleaseYear DESC", r => WSHelpers.Str(r, 0));
+            return ManagerHelpers.Query(connection, "SELECT DISTINCT ReleaseYear FROM tblAlbums WHERE Hidden = 0 AND ReleaseYear > 0 ORDER BY ReleaseYear DESC", r => WSHelpers.Str(r, 0));
         }
     }
 
@@ -355,7 +355,7 @@ namespace RenbeZo.Helium.DB.Services
     {
         public String GetLyrics(Int32 id, IDbConnection connection)
         {
-            return WSHelpers.Query(connection, "SELECT Lyrics FROM tblDetail WHERE Detail_ID = @p0", r => WSHelpers.Str(r, 0), id).FirstOrDefault();
+            return ManagerHelpers.Query(connection, "SELECT Lyrics FROM tblDetail WHERE Detail_ID = @p0", r => WSHelpers.Str(r, 0), id).FirstOrDefault();
         }
 
         public List<TrackListItem> GetFavouriteTracksForUser(Int32 userId, IDbConnection connection)
@@ -407,7 +407,7 @@ namespace RenbeZo.Helium.DB.Services
         /// </summary>
         public List<PlaylistItem> GetPlaylists(Int32 userId, Int32 folderId, IDbConnection connection)
         {
-            return WSHelpers.Query(connection, "SELECT p.Playlist_ID, p.PlaylistName, p.PlaylistType, (SELECT COUNT(*) FROM tblPlaylistSource s " +
+            return ManagerHelpers.Query(connection, "SELECT p.Playlist_ID, p.PlaylistName, p.PlaylistType, (SELECT COUNT(*) FROM tblPlaylistSource s " +
                 "WHERE s.Playlist_ID = p.Playlist_ID AND s.Detail_ID IS NOT NULL) FROM tblPlaylists p WHERE p.User_ID = @p0 AND " +
                 (folderId == 0 ? "(p.Folder_ID IS NULL OR p.Folder_ID = @p1)" : "p.Folder_ID = @p1") + " ORDER BY p.PlaylistName",
                 r => new PlaylistItem { ID = WSHelpers.Int(r, 0), Name = WSHelpers.Str(r, 1), Type = WSHelpers.Int(r, 2), Tracks = WSHelpers.Int(r, 3) }, userId, folderId);
@@ -415,11 +415,11 @@ namespace RenbeZo.Helium.DB.Services
 
         /// <summary>
         /// The tracks of the user's playlist in its order or, for a smart playlist, the tracks its rules
-        /// (field, operator, value; "inlast" a count of days) select, at most MaxItems.
+        /// (ManagerHelpers.SmartPlaylistRule) select, at most MaxItems.
         /// </summary>
         public List<TrackListItem> GetTracksFromPlaylist(Int32 userId, Int32 playlistId, IDbConnection connection)
         {
-            List<String[]> rules = WSHelpers.Query(connection, "SELECT s.SourceField, s.SourceOperator, s.SourceValue, p.MaxItems FROM tblPlaylistSource s " +
+            List<String[]> rules = ManagerHelpers.Query(connection, "SELECT s.SourceField, s.SourceOperator, s.SourceValue, p.MaxItems FROM tblPlaylistSource s " +
                 "INNER JOIN tblPlaylists p ON p.Playlist_ID = s.Playlist_ID WHERE p.Playlist_ID = @p0 AND p.User_ID = @p1 AND s.SourceField IS NOT NULL",
                 r => new[] { WSHelpers.Str(r, 0), WSHelpers.Str(r, 1), WSHelpers.Str(r, 2), WSHelpers.Str(r, 3) }, playlistId, userId);
             if (rules.Count == 0)
@@ -427,14 +427,10 @@ namespace RenbeZo.Helium.DB.Services
                     "WHERE p.Playlist_ID = @p1 AND p.User_ID = @p2) ORDER BY (SELECT MIN(s.Position) FROM tblPlaylistSource s WHERE s.Playlist_ID = @p3 AND s.Detail_ID = d.Detail_ID)",
                     playlistId, userId, playlistId);
             String where = "d.Parent_Detail_ID IS NULL";
-            List<Object> args = new List<Object>();
+            List<Object> args = new List<Object> { userId };
             foreach (String[] rule in rules)
-            {
-                String column = rule[0] == "Rating" || rule[0] == "PlayCount" ? "COALESCE(r." + rule[0] + ", 0)" : "d." + rule[0];
-                where += " AND " + column + (rule[1] == "inlast" ? " >= " : " " + rule[1] + " ") + "@p" + (args.Count + 1);
-                args.Add(rule[1] == "inlast" ? (Object)DateTime.Now.AddDays(-Int32.Parse(rule[2])) : rule[2]);
-            }
-            List<TrackListItem> tracks = TrackList(connection, userId, where + " ORDER BY d.Artist, d.Album, d.TrackNo", args.ToArray());
+                where += " AND " + ManagerHelpers.SmartPlaylistRule(rule[0], rule[1], rule[2], args);
+            List<TrackListItem> tracks = TrackList(connection, userId, where + " ORDER BY d.Artist, d.Album, d.TrackNo", args.Skip(1).ToArray());
             Int32 maxItems = rules[0][3] == null ? 0 : Int32.Parse(rules[0][3]);
             return maxItems > 0 ? tracks.Take(maxItems).ToList() : tracks;
         }
