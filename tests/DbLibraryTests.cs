@@ -108,6 +108,8 @@ namespace Backend.Tests
             Assert.Equal(new[] { "Studioalbum", "Single" }, GeneralHelper.ReleaseTypeTexts.GetRange(0, 2));
             _library.UpdateReleaseTypeTexts(1);
             Assert.Equal(new[] { "Studioalbum", "Maxi" }, GeneralHelper.ReleaseTypeTexts.GetRange(0, 2));
+            _library.UpdateReleaseTypeTexts(2);
+            Assert.Equal(new[] { "Studioalbum", "Single" }, GeneralHelper.ReleaseTypeTexts.GetRange(0, 2));
             Assert.StartsWith("Template folder not found", _library.InitGeneralHelper(templates + "none/"));
             Directory.Delete(templates, true);
         }
@@ -120,6 +122,11 @@ namespace Backend.Tests
             Assert.False(Create(_database, "no-such-host.invalid", Password));
             Assert.Contains("Unable to connect", _library.ErrorMessage);
             Assert.Equal(-1, _library.MySQLCaseOK(DatabaseType.MySql, null, _database, Server, User, "wrong-password", 3306));
+            // a missing SQLite file is not created by connecting
+            string missing = Path.Combine(Path.GetTempPath(), _database + ".db");
+            _library.ConnectDatabase(DatabaseType.SQLite, missing, null, null, null, null, 0);
+            Assert.False(_library.TestConnect());
+            Assert.False(File.Exists(missing));
         }
 
         [Fact]

@@ -24,7 +24,7 @@ namespace Backend.Tests
         private static readonly string ResultFolder = Path.GetTempPath() + "Helium 11\\";
 
         // Tracks of A: 1, 2 Yesterday (The Beatles), 3 Yesterdy (Beatles), 4 Yesterday (Live), 5 Yesterday (Matt Monro),
-        // 6, 7 Intro (Band X, Band Y), 8 Hey Jude, 9 and 10 two titles of one recording (database id mb-help).
+        // 6, 7 Intro (Band X, Band Y), 8 Hey Jude, 9 and 10 two titles of one recording (database id mb-help), 11, 12 untitled (left out).
         // Albums of A: 1 Help! (320 kbps) and 2 Help (128 kbps), 3 Help! (Live), 4 Rubber Soul, 5 and 6 Revolver with the same track ids.
         private static readonly string[] LibraryA =
         {
@@ -35,8 +35,9 @@ namespace Backend.Tests
                 "(2,2,'Yesterday','The Beatles','/music/b/','2.mp3',128), (3,2,'Yesterdy','Beatles','/music/b/','3.mp3',128), " +
                 "(4,3,'Yesterday (Live)','The Beatles','/music/c/','4.mp3',320), (5,4,'Yesterday','Matt Monro','/music/c/','5.mp3',320), " +
                 "(6,1,'Intro','Band X','/music/a/','6.mp3',320), (7,2,'Intro','Band Y','/music/b/','7.mp3',128), (8,4,'Hey Jude','The Beatles','/music/c/','8.mp3',320), " +
-                "(9,5,'Help','The Beatles','/music/a/','9.mp3',320), (10,6,'Help! - 2009 Remaster','The Beatles','/music/c/','10.mp3',320)",
-            "INSERT INTO tblRating (Detail_ID, User_ID, Rating) VALUES (1,1,5), (2,1,3), (3,1,0), (4,1,0), (5,1,0), (6,1,0), (7,1,0), (8,1,4), (9,1,0), (10,1,0), " +
+                "(9,5,'Help','The Beatles','/music/a/','9.mp3',320), (10,6,'Help! - 2009 Remaster','The Beatles','/music/c/','10.mp3',320), " +
+                "(11,4,'','Band Z','/music/c/','11.mp3',320), (12,4,'','Band W','/music/c/','12.mp3',320)",
+            "INSERT INTO tblRating (Detail_ID, User_ID, Rating) VALUES (1,1,5), (2,1,3), (3,1,0), (4,1,0), (5,1,0), (6,1,0), (7,1,0), (8,1,4), (9,1,0), (10,1,0), (11,1,0), (12,1,0), " +
                 "(1,2,1), (2,2,2), (8,2,3)",
             "INSERT INTO tblID (IDType, ID, ReferenceID) VALUES (1,'mb-help',9), (1,'mb-help',10), (5,'disc-r',9), (5,'disc-r',10), (1,'mb-hey-jude',8)",
             "INSERT INTO tbltemplates (TemplateType, TemplateData) VALUES ('soundexblacklist','Intro,Untitled'), ('specialwordlist','Live,Remix')"

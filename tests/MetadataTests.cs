@@ -90,8 +90,8 @@ namespace Backend.Tests
             int i;
             IBradevexPluginManager manager = Manager("AcoustID Track Plug-in", out i);
 
-            XElement search = Album(manager.GetTrackInformationSearch(i, Prints(Stille), "", "", 1));
-            XElement result = search.Descendants("result").Single();
+            XElement search = Album(manager.GetTrackInformationSearch(i, Prints(Fjord, Stille), "", "", 1));
+            XElement result = search.Descendants("result").Last();
             Assert.Equal("Marta Solberg - Stille", (string)result.Element("title"));
 
             XElement album = Album(manager.GetTrackInformationResult(i, (string)result.Element("id"), ""));
@@ -142,7 +142,7 @@ namespace Backend.Tests
             AlbumInformation release = client.Get7DigitalReleaseInformation("557", "GB");
             Assert.Equal(new object[] { "Stille Vann", "Marta Solberg", 2012, "£8.99" }, new object[] { release.Title, release.Artist, release.ReleaseYear, release.Price });
             Assert.Equal(new[] { "Stille", "Havet" }, client.GetTracksFromRelease("557", "GB").Select(t => t.Title));
-            Assert.Empty(client.SearchSong("Nordlys", "Isbre"));
+            Assert.Equal(new[] { "Isbre Nordlys 55501", "Isbre (live) Nordlys 55604" }, client.SearchSong("Nordlys", "Isbre").Select(s => s.Title + " " + s.Artist + " " + s.SevenDigitalTrackId));
         }
 
         [Fact]
@@ -185,6 +185,7 @@ namespace Backend.Tests
             // MusicBrainz does not know it, Discogs has exactly one match
             XElement album = Album(manager.GetAlbumResultByMBID(i, Input("<artist>Marta Solberg</artist><album>Lost Tapes</album>"), "", false, true));
             Assert.Equal(new[] { "Demo i mai", "Kveldssang", "Vinterhage" }, Titles(album));
+            Assert.Equal(new[] { "3", "3", "3" }, album.Descendants("total-tracks").Select(t => t.Value));
             Assert.Equal("http://api.discogs.com/image/R-600-2001.jpg", (string)album.Element("picture"));
 
             // the https address of the code cannot be served: an empty album, no failure

@@ -1,6 +1,10 @@
 using System.Net;
 using System.Net.Sockets;
 using WebServices;
+using Xunit;
+
+// the tests that open forms must not run at the same time: libgdiplus is not safe for that
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Backend.Tests
 {

@@ -8,6 +8,7 @@ INSERT INTO tblAlbums (Album_ID, AlbumName, AlbumSortorder, AlbumArtist, ArtistS
   (1, 'Abbey Road', 'Abbey Road', 'The Beatles', 'Beatles, The', 'Apple Records', 2, 441, 1969, '2024-03-15 10:00:00', 'Rock'),
   (2, 'Kind of Blue', 'Kind of Blue', 'Miles Davis', 'Davis, Miles', 'Columbia', 2, 1151, 1959, '2024-03-15 11:00:00', 'Jazz'),
   (3, 'A Love Supreme', 'Love Supreme, A', 'John Coltrane', 'Coltrane, John', 'Impulse!', 1, 1980, 1965, '2024-05-02 09:00:00', 'Jazz');
+INSERT INTO tblAlbums (Album_ID, AlbumName, AlbumArtist, AddedDate, Hidden) VALUES (4, 'Hidden Demos', 'The Beatles', '2024-04-20 10:00:00', 1);
 INSERT INTO tblDetail (Detail_ID, Album_ID, Parent_Detail_ID, Artist_ID, Title, Artist, ArtistSortOrder, Album, Genre, TrackNo, CDNo, SongLength, RelYear, Lyrics) VALUES
   (1, 1, NULL, 1, 'Come Together', 'The Beatles', 'Beatles, The', 'Abbey Road', 'Rock', 1, 1, 259, 1969, 'Here come old flat-top'),
   (2, 1, NULL, 1, 'Something', 'The Beatles', 'Beatles, The', 'Abbey Road', 'Rock', 2, 1, 182, 1969, NULL),

@@ -58,6 +58,11 @@ namespace Backend.Tests
             Assert.Equal("Band from Liverpool.", Values(library.WS_GetArtistInformation(1, 1, false, true), "Biography"));
             Assert.Equal("A Love Supreme", Values(library.WS_GetAlbumsFromPublisher(1, "Impulse!", false), "Name"));
             Assert.Equal("Jazz", Values(library.WS_GetGenreItems(1, "J", true), "Name"));
+            // the counts are those of the lists: no subtracks, no hidden albums, a smart playlist's selected tracks
+            Assert.Equal("3", Values(library.WS_GetGenreItems(1, "J", false), "Tracks"));
+            Assert.Equal("1", Values(library.WS_GetArtistItems(1, "J", false), "Tracks"));
+            Assert.Equal("03|05", Values(library.WS_GetAddedMonths(2024, false), "Letter"));
+            Assert.Equal("2|1", Values(library.WS_GetPlaylists(1, false), "Tracks"));
             Assert.Equal("So What|Freddie Freeloader", Values(library.WS_GetRatingTracks(1, 4, false), "Title"));
             Assert.Equal("2024-03-15", Values(library.WS_GetAddedDates(2024, 3, true), "Letter"));
             Assert.Equal("Acknowledgement|Resolution", Values(library.WS_GetSubtracksForParent(5, 1, false), "Title"));

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using Lornevik.APIs.APIBase.Audio;
 using Lornevik.APIs.APIBase.Helpers;
 using Lornevik.APIs.AcoustID;
@@ -38,13 +39,18 @@ namespace AcoustIDTrackPlugin
 
         public string GetTrackInformationSearch(string title, string artist, string extraData, int page)
         {
-            // title holds the fingerprint xml; the result is read from it again, passed back as the item id
+            // title holds the fingerprint xml; each result's id holds the fingerprint of its recording, read again by the result
             Lornevik.BrilaLix.ResultTypes.BradevexPluginResult result = new Lornevik.BrilaLix.ResultTypes.BradevexPluginResult();
-            foreach (AcoustIDRecording recording in new AcoustIDClient().GetRecordingFromFingerprint(MusicBrainzInputHelper.ParseMBInput(title)))
+            MusicBrainzInputClass input = MusicBrainzInputHelper.ParseMBInput(title);
+            List<AcoustIDRecording> recordings = new AcoustIDClient().GetRecordingFromFingerprint(input);
+            for (int i = 0; i < recordings.Count; i++)
             {
+                AcoustIDRecording recording = recordings[i];
                 if (!string.IsNullOrEmpty(recording.RecordingMBID))
                 {
-                    result.SearchResults.ResultList.Add(new Lornevik.BrilaLix.ResultTypes.SearchResultItem { Title = recording.Artist + " - " + recording.Title, ID = title, Data = recording.RecordingMBID });
+                    string id = new XElement("mbinput", new XElement("fingerprints", new XElement("fingerprint",
+                        new XAttribute("duration", input.FingerPrints[i].Duration), input.FingerPrints[i].FingerPrint))).ToString(SaveOptions.DisableFormatting);
+                    result.SearchResults.ResultList.Add(new Lornevik.BrilaLix.ResultTypes.SearchResultItem { Title = recording.Artist + " - " + recording.Title, ID = id, Data = recording.RecordingMBID });
                 }
             }
             return result.toXML();

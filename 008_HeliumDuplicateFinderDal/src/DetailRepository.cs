@@ -21,7 +21,7 @@ namespace Helium.DuplicateFinder.Dal
             "SELECT DISTINCT tblDetail.Detail_ID, tblDetail.title, tblDetail.artist, tblDetail.songlength, tblDetail.Bitrate, tblDetail.Path, tblDetail.Remix, tblDetail.Subtitle, tblDetail.FileName, tblDetail.Album, tblDetail.RelYear, tblDetail.Genre, tblRating.Rating " +
             "FROM tblDetail " +
             "INNER JOIN tblRating ON tblDetail.Detail_ID = tblRating.Detail_ID " +
-            "WHERE  (tblDetail.title <> '''') and (tblDetail.Parent_Detail_ID IS NULL) " +
+            "WHERE  (tblDetail.title <> '') and (tblDetail.Parent_Detail_ID IS NULL) " +
             "ORDER BY tblDetail.title, tblDetail.songlength ";
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace Helium.DuplicateFinder.Dal
             "SELECT DISTINCT tblDetail.Detail_ID, tblDetail.title, tblDetail.artist, tblDetail.songlength, tblDetail.Bitrate, tblDetail.Path, tblDetail.Remix, tblDetail.Subtitle, tblDetail.FileName, tblDetail.Album, tblDetail.RelYear, tblDetail.Genre, tblRating.Rating " +
             "FROM tblDetail " +
             "INNER JOIN tblRating ON tblDetail.Detail_ID = tblRating.Detail_ID " +
-            "WHERE  (tblDetail.title <> '''') and (tblDetail.Parent_Detail_ID IS NULL) and (tblRating.User_ID = @userId) " +
+            "WHERE  (tblDetail.title <> '') and (tblDetail.Parent_Detail_ID IS NULL) and (tblRating.User_ID = @userId) " +
             "ORDER BY tblDetail.title, tblDetail.songlength ";
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace Helium.DuplicateFinder.Dal
             "SELECT DISTINCT tblDetail.Detail_ID, tblDetail.title, tblDetail.artist, tblDetail.songlength, tblDetail.Bitrate, tblDetail.Path, tblDetail.Remix, tblDetail.Subtitle, tblDetail.FileName, tblDetail.Album, tblDetail.RelYear, tblDetail.Genre, tblRating.Rating " +
             "FROM tblDetail " +
             "INNER JOIN tblRating ON tblDetail.Detail_ID = tblRating.Detail_ID " +
-            "WHERE  (tblDetail.title <> '''') and (tblDetail.Parent_Detail_ID IS NULL) " +
+            "WHERE  (tblDetail.title <> '') and (tblDetail.Parent_Detail_ID IS NULL) " +
             "ORDER BY tblDetail.Artist, tblDetail.title, tblDetail.songlength ";
         
         /// <summary>
@@ -51,7 +51,7 @@ namespace Helium.DuplicateFinder.Dal
             "SELECT DISTINCT tblDetail.Detail_ID, tblDetail.title, tblDetail.artist, tblDetail.songlength, tblDetail.Bitrate, tblDetail.Path, tblDetail.Remix, tblDetail.Subtitle, tblDetail.FileName, tblDetail.Album, tblDetail.RelYear, tblDetail.Genre, tblRating.Rating " +
             "FROM tblDetail " +
             "INNER JOIN tblRating ON tblDetail.Detail_ID = tblRating.Detail_ID " +
-            "WHERE  (tblDetail.title <> '''') and (tblDetail.Parent_Detail_ID IS NULL) and (tblRating.User_ID = @userId) " +
+            "WHERE  (tblDetail.title <> '') and (tblDetail.Parent_Detail_ID IS NULL) and (tblRating.User_ID = @userId) " +
             "ORDER BY tblDetail.Artist, tblDetail.title, tblDetail.songlength ";
 
         #region count queries
@@ -63,7 +63,7 @@ namespace Helium.DuplicateFinder.Dal
             "SELECT DISTINCT count(tblDetail.Detail_ID) " +
             "FROM tblDetail " +
             "INNER JOIN tblRating ON tblDetail.Detail_ID = tblRating.Detail_ID " +
-            "WHERE  (tblDetail.title <> '''') and (tblDetail.Parent_Detail_ID IS NULL) and (tblRating.User_ID = @userId) ";
+            "WHERE  (tblDetail.title <> '') and (tblDetail.Parent_Detail_ID IS NULL) and (tblRating.User_ID = @userId) ";
 
         /// <summary>
         /// Query to count Detail artist/title duplicates for a given user
@@ -72,7 +72,7 @@ namespace Helium.DuplicateFinder.Dal
             "SELECT DISTINCT count(tblDetail.Detail_ID) " +
             "FROM tblDetail " +
             "INNER JOIN tblRating ON tblDetail.Detail_ID = tblRating.Detail_ID " +
-            "WHERE  (tblDetail.title <> '''') and (tblDetail.Parent_Detail_ID IS NULL) and (tblRating.User_ID = @userId) ";
+            "WHERE  (tblDetail.title <> '') and (tblDetail.Parent_Detail_ID IS NULL) and (tblRating.User_ID = @userId) ";
 
         /// <summary>
         /// Query to count Detail duplicates not limited to a user.
@@ -81,7 +81,7 @@ namespace Helium.DuplicateFinder.Dal
             "SELECT DISTINCT count(tblDetail.Detail_ID) " +
             "FROM tblDetail " +
             "INNER JOIN tblRating ON tblDetail.Detail_ID = tblRating.Detail_ID " +
-            "WHERE  (tblDetail.title <> '''') and (tblDetail.Parent_Detail_ID IS NULL) ";
+            "WHERE  (tblDetail.title <> '') and (tblDetail.Parent_Detail_ID IS NULL) ";
 
         /// <summary>
         /// Query to count Detail artist/title duplicates not limited to a user.
@@ -90,7 +90,7 @@ namespace Helium.DuplicateFinder.Dal
             "SELECT DISTINCT count(tblDetail.Detail_ID) " +
             "FROM tblDetail " +
             "INNER JOIN tblRating ON tblDetail.Detail_ID = tblRating.Detail_ID " +
-            "WHERE  (tblDetail.title <> '''') and (tblDetail.Parent_Detail_ID IS NULL)";
+            "WHERE  (tblDetail.title <> '') and (tblDetail.Parent_Detail_ID IS NULL)";
 
         #endregion
         #endregion

@@ -43,6 +43,7 @@ namespace Lornevik.APIs.EchoNest
                 {
                     var r = xmlDoc.Element("response").Elements("artist").Select(e => new ArtistInformation() 
                     {
+                        Name = e.Element("name").GetStringValue(),
                         Videos = GetVideos( e.Elements("video") ),
                         Biographies = GetBiographies( e.Element("biographies").Elements("biography").Where(z => z.Element("truncated") == null) ),
                         News = GetNews( e.Element("news").Elements("news") ),
@@ -69,7 +70,12 @@ namespace Lornevik.APIs.EchoNest
 
             XDocument xmlDoc = XDocument.Load(url);
 
-            return new List<TrackInformation>();
+            return xmlDoc.Element("response").Elements("songs").Elements("song").Select(song => new TrackInformation()
+            {
+                Title = song.Element("title").GetStringValue(),
+                Artist = song.Element("artist_name").GetStringValue(),
+                SevenDigitalTrackId = GetForeignIdByCatalog( song.Elements("tracks").Elements("track"), EN_CATALOG_ID )
+            }).ToList();
         }
 
         public string Get7DigitalIdByMBID(string mbid)

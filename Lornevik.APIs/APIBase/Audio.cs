@@ -71,7 +71,7 @@ namespace Lornevik.APIs.APIBase.Audio
         public string Media { get; set; }
         public string Genre { get; set; }
         public int CurrentTrack { get; set; }
-        public string TotalTracks { get; set; }
+        public string TotalTracks { get; set; } = string.Empty;
         public int CurrentCD { get; set; }
         public int TotalCDs { get; set; }
         public int ReleaseYear { get; set; }
@@ -107,6 +107,7 @@ namespace Lornevik.APIs.APIBase.Audio
         public string Mood { get; set; }
         public string Popularity { get; set; }
         public string Situation { get; set; }
+        public string SevenDigitalTrackId { get; set; }
         public List<InvolvedPersonItem> Musicians { get; set; } = new List<InvolvedPersonItem>();
         public List<InvolvedPersonItem> InvolvedPersons { get; set; } = new List<InvolvedPersonItem>();
     }

@@ -328,7 +328,7 @@ namespace RenbeZo.Helium.DB.Data
                 case DatabaseType.Access:
                     return new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + _filename + ";Persist Security Info=False");
                 default:
-                    return new SqliteConnection("Data Source=" + _filename);
+                    return new SqliteConnection("Data Source=" + _filename + ";FailIfMissing=True");
             }
         }
 

@@ -14,6 +14,8 @@ namespace RenbeZo.Helium.DB.Helpers
 
         public static String TemplatePath { get; private set; }
 
+        private static List<String> TranslatedReleaseTypes = new List<String>(DefaultReleaseTypes);
+
         public static List<String> ReleaseTypeTexts { get; private set; } = new List<String>(DefaultReleaseTypes);
 
         /// <summary>
@@ -23,17 +25,19 @@ namespace RenbeZo.Helium.DB.Helpers
         public static String InitGeneralHelper(String templatePath)
         {
             TemplatePath = TranslationHelper.LocalPath(templatePath);
-            ReleaseTypeTexts = new List<String>();
+            TranslatedReleaseTypes = new List<String>();
             for (int i = 0; i < DefaultReleaseTypes.Length; i++)
-                ReleaseTypeTexts.Add(TranslationHelper.Translate(TranslationHelper.MiBTexts, "ReleaseType" + i, DefaultReleaseTypes[i]));
+                TranslatedReleaseTypes.Add(TranslationHelper.Translate(TranslationHelper.MiBTexts, "ReleaseType" + i, DefaultReleaseTypes[i]));
+            ReleaseTypeTexts = new List<String>(TranslatedReleaseTypes);
             return Directory.Exists(TemplatePath) ? String.Empty : "Template folder not found: " + TemplatePath;
         }
 
         /// <summary>
-        /// The user's own release type names replace the texts they name.
+        /// The user's own release type names replace the translated texts they name.
         /// </summary>
         public static void UpdateReleaseTypeTexts(List<String> customReleaseTypes)
         {
+            ReleaseTypeTexts = new List<String>(TranslatedReleaseTypes);
             for (int i = 0; i < customReleaseTypes.Count; i++)
             {
                 if (String.IsNullOrWhiteSpace(customReleaseTypes[i]))

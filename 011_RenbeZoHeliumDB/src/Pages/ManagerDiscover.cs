@@ -158,7 +158,7 @@ namespace RenbeZo.Helium.DB.Data
             EchoNestClient client = new EchoNestClient();
             ArtistInformation info = client.GetArtistInformationByMBID(artistId) ?? new ArtistInformation();
             String sevenDigitalId = String.IsNullOrEmpty(info.SevenDigitalArtistId) ? client.Get7DigitalIdByMBID(artistId) : info.SevenDigitalArtistId;
-            HashSet<String> albums = new HashSet<String>(Rows("SELECT a.AlbumName AS name FROM tblAlbums a WHERE a.Hidden = 0").Select(r => MibXml.Text(r["name"]).ToLowerInvariant()));
+            HashSet<String> albums = new HashSet<String>(Rows("SELECT a.AlbumName AS name FROM tblAlbums a WHERE a.Hidden = 0 AND a.AlbumArtist = @p0", info.Name ?? String.Empty).Select(r => MibXml.Text(r["name"]).ToLowerInvariant()));
             return Doc("onlineartist", MibXml.Row("artist", With(RowOf(info), "mbid", artistId)), One("libraryartist", Rows(Artists +
                     " AND ar.Artist_ID IN (SELECT i.ReferenceID FROM tblID i WHERE i.IDType = @p1 AND i.ID = @p2)", 0, ArtistMbidType, artistId)),
                 List("biographies", "biography", info.Biographies.Select(RowOf)), List("news", "news", info.News.Select(RowOf)),

@@ -100,7 +100,7 @@ namespace RenbeZo.Helium.DB.Data
                 .Where(s => Int32.TryParse(s, out id)).Select(Int32.Parse).ToList();
             String where = "d.Detail_ID IN (" + (ids.Count == 0 ? "-1" : String.Join(",", ids)) + ")";
             return Doc("multisummary", Totals(where, 0), List("tracks", "track", Rows(Tracks + " AND " + where + " ORDER BY d.Artist, d.Title", 0)),
-                List("artists", "artist", Rows("SELECT d.Artist AS name, COUNT(*) AS tracks FROM tblDetail d WHERE " + where + " GROUP BY d.Artist ORDER BY d.Artist")));
+                List("artists", "artist", Rows("SELECT d.Artist AS name, COUNT(*) AS tracks FROM tblDetail d WHERE d.Hidden = 0 AND " + where + " GROUP BY d.Artist ORDER BY d.Artist")));
         }
 
         public String GetGadgetFavourites(Int32 detailId, Int32 userId)

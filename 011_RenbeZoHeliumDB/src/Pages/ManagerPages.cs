@@ -250,7 +250,8 @@ namespace RenbeZo.Helium.DB.Data
                 "(SELECT COUNT(*) FROM tblArtists WHERE Hidden = 0) AS artists, (SELECT COUNT(*) FROM tblGenres) AS genres, " +
                 "(SELECT COUNT(*) FROM tblPublishers WHERE Hidden = 0) AS publishers, (SELECT SUM(SongLength) FROM tblDetail WHERE Hidden = 0) AS length, " +
                 "(SELECT SUM(FileSize) FROM tblDetail WHERE Hidden = 0) AS size, (SELECT COUNT(*) FROM tblPlayHistory WHERE User_ID = @p0) AS plays, " +
-                "(SELECT COUNT(*) FROM tblRating WHERE User_ID = @p0 AND Rating > 0) AS rated, (SELECT COUNT(*) FROM tblRating WHERE User_ID = @p0 AND Favourite = 1) AS favourites", userId));
+                "(SELECT COUNT(*) FROM tblRating WHERE User_ID = @p0 AND Rating > 0 AND Detail_ID IN (SELECT Detail_ID FROM tblDetail WHERE Hidden = 0)) AS rated, " +
+                "(SELECT COUNT(*) FROM tblRating WHERE User_ID = @p0 AND Favourite = 1 AND Detail_ID IN (SELECT Detail_ID FROM tblDetail WHERE Hidden = 0)) AS favourites", userId));
         }
 
         public String GetMIBGenreOverviewDocument(Int32 userId)

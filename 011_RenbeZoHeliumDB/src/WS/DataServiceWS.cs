@@ -35,7 +35,7 @@ namespace RenbeZo.Helium.DB.Services
             "FROM tblDetail d LEFT JOIN tblRating r ON r.Detail_ID = d.Detail_ID AND r.User_ID = @p0 WHERE d.Hidden = 0 AND ";
         private const String Albums = "SELECT a.Album_ID, a.AlbumName, a.AlbumArtist, a.ReleaseYear, a.AlbumLabel, a.Genre, a.TotalItems, a.TotalLength, " +
             "(SELECT MAX(r.Rating) FROM tblAlbumRating r WHERE r.Album_ID = a.Album_ID AND r.User_ID = @p0) FROM tblAlbums a WHERE a.Hidden = 0 AND ";
-        private const String Artists = "SELECT a.Artist_ID, a.ArtistName, a.Country, (SELECT COUNT(*) FROM tblDetail d WHERE d.Artist_ID = a.Artist_ID), " +
+        private const String Artists = "SELECT a.Artist_ID, a.ArtistName, a.Country, (SELECT COUNT(*) FROM tblDetail d WHERE d.Artist_ID = a.Artist_ID AND d.Hidden = 0 AND d.Parent_Detail_ID IS NULL), " +
             "(SELECT MAX(r.Rating) FROM tblArtistRating r WHERE r.Artist_ID = a.Artist_ID AND r.User_ID = @p0){0} FROM tblArtists a WHERE a.Hidden = 0 AND ";
 
         protected static List<TrackListItem> TrackList(IDbConnection connection, Int32 userId, String where, params Object[] args)
@@ -258,7 +258,7 @@ namespace RenbeZo.Helium.DB.Services
         /// </summary>
         public List<GenreListItem> GenreListItems(Int32 userId, String searchArg, IDbConnection connection)
         {
-            return ManagerHelpers.Query(connection, "SELECT g.GenreName, (SELECT COUNT(*) FROM tblDetail d WHERE d.Genre = g.GenreName AND d.Hidden = 0) " +
+            return ManagerHelpers.Query(connection, "SELECT g.GenreName, (SELECT COUNT(*) FROM tblDetail d WHERE d.Genre = g.GenreName AND d.Hidden = 0 AND d.Parent_Detail_ID IS NULL) " +
                 "FROM tblGenres g WHERE g.GenreName LIKE @p0 ORDER BY g.GenreName", r => new GenreListItem { Name = WSHelpers.Str(r, 0), Tracks = WSHelpers.Int(r, 1) }, searchArg + "%");
         }
 
@@ -310,19 +310,19 @@ namespace RenbeZo.Helium.DB.Services
     {
         public List<String> GetAddedDates(Int32 year, Int32 month, IDbConnection connection)
         {
-            return Dates(connection, "yyyy-MM-dd", "SELECT DISTINCT AddedDate FROM tblAlbums WHERE AddedDate >= @p0 AND AddedDate < @p1 ORDER BY AddedDate",
+            return Dates(connection, "yyyy-MM-dd", "SELECT DISTINCT AddedDate FROM tblAlbums WHERE Hidden = 0 AND AddedDate >= @p0 AND AddedDate < @p1 ORDER BY AddedDate",
                 new DateTime(year, month, 1), new DateTime(year, month, 1).AddMonths(1));
         }
 
         public List<String> GetAddedMonths(Int32 year, IDbConnection connection)
         {
-            return Dates(connection, "MM", "SELECT DISTINCT AddedDate FROM tblAlbums WHERE AddedDate >= @p0 AND AddedDate < @p1 ORDER BY AddedDate",
+            return Dates(connection, "MM", "SELECT DISTINCT AddedDate FROM tblAlbums WHERE Hidden = 0 AND AddedDate >= @p0 AND AddedDate < @p1 ORDER BY AddedDate",
                 new DateTime(year, 1, 1), new DateTime(year + 1, 1, 1));
         }
 
         public List<String> GetAddedYears(IDbConnection connection)
         {
-            return Dates(connection, "yyyy", "SELECT DISTINCT AddedDate FROM tblAlbums WHERE AddedDate IS NOT NULL ORDER BY AddedDate DESC");
+            return Dates(connection, "yyyy", "SELECT DISTINCT AddedDate FROM tblAlbums WHERE Hidden = 0 AND AddedDate IS NOT NULL ORDER BY AddedDate DESC");
         }
 
         public List<String> GetPlayingHistoryDates(Int32 year, Int32 month, Int32 userId, IDbConnection connection)
@@ -403,14 +403,16 @@ namespace RenbeZo.Helium.DB.Services
     public class PlaylistService : WSService
     {
         /// <summary>
-        /// The user's playlists in the folder (0: the top folder), with the count of their tracks.
+        /// The user's playlists in the folder (0: the top folder), with the count of the tracks that GetTracksFromPlaylist lists.
         /// </summary>
         public List<PlaylistItem> GetPlaylists(Int32 userId, Int32 folderId, IDbConnection connection)
         {
-            return ManagerHelpers.Query(connection, "SELECT p.Playlist_ID, p.PlaylistName, p.PlaylistType, (SELECT COUNT(*) FROM tblPlaylistSource s " +
-                "WHERE s.Playlist_ID = p.Playlist_ID AND s.Detail_ID IS NOT NULL) FROM tblPlaylists p WHERE p.User_ID = @p0 AND " +
+            List<PlaylistItem> playlists = ManagerHelpers.Query(connection, "SELECT p.Playlist_ID, p.PlaylistName, p.PlaylistType FROM tblPlaylists p WHERE p.User_ID = @p0 AND " +
                 (folderId == 0 ? "(p.Folder_ID IS NULL OR p.Folder_ID = @p1)" : "p.Folder_ID = @p1") + " ORDER BY p.PlaylistName",
-                r => new PlaylistItem { ID = WSHelpers.Int(r, 0), Name = WSHelpers.Str(r, 1), Type = WSHelpers.Int(r, 2), Tracks = WSHelpers.Int(r, 3) }, userId, folderId);
+                r => new PlaylistItem { ID = WSHelpers.Int(r, 0), Name = WSHelpers.Str(r, 1), Type = WSHelpers.Int(r, 2) }, userId, folderId);
+            foreach (PlaylistItem playlist in playlists)
+                playlist.Tracks = GetTracksFromPlaylist(userId, playlist.ID, connection).Count;
+            return playlists;
         }
 
         /// <summary>
