@@ -105,6 +105,13 @@ namespace Backend.Tests
             Assert.Equal(new[] { "Isbre", "Midnattssol", "Nordavind" }, Values(album, "track", "title"));
             Assert.Equal(new[] { "1" }, Values(album, "album", "inlibrary"));
             Assert.Equal(new[] { "Nordlys - Isbre (official video)" }, Values(library.GetMIBAjaxVideos(5, 1), "video", "title"));
+            // a hidden track counts nowhere; an album of another artist is not the online artist's release
+            Sql(Database, "INSERT INTO tblDetail (Detail_ID, Title, Artist, Hidden) VALUES (99, 'Hidden demo', 'Radiohead', 1); " +
+                "INSERT INTO tblRating (Detail_ID, User_ID, Rating, Favourite) VALUES (99, 1, 5, 1); " +
+                "INSERT INTO tblAlbums (AlbumName, AlbumArtist, Releasetype) VALUES ('Frost (Deluxe Edition)', 'Other', 2)");
+            Assert.Equal(new[] { "6", "3" }, new[] { "rated", "favourites" }.Select(f => Values(library.GetMIBStatisticsPage(1), "statistics", f).Single()));
+            Assert.Equal(new[] { "2" }, Values(library.GetSummaryForMultipleFiles("1,2,99"), "artist", "tracks"));
+            Assert.Equal(new[] { "0", "1" }, Values(library.GetMIBOnlineArtist("6a1f3b7e-0b1c-4d2e-9f3a-1b2c3d4e5f60"), "release", "inlibrary"));
         }
 
         [Fact]
