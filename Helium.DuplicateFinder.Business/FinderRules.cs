@@ -90,11 +90,12 @@ namespace Helium.DuplicateFinder.Business
         }
 
         /// <summary>
-        /// True when no folder is given or the path lies in the folder.
+        /// True when no folder is given or the path lies in the folder or below it, with or without a trailing separator.
         /// </summary>
         public static bool InFolder(string path, string folder)
         {
-            return string.IsNullOrEmpty(folder) || (path ?? "").StartsWith(folder, StringComparison.OrdinalIgnoreCase);
+            string Dir(string p) => (p ?? "").Replace('/', '\\').TrimEnd('\\') + "\\";
+            return string.IsNullOrEmpty(folder) || Dir(path).StartsWith(Dir(folder), StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

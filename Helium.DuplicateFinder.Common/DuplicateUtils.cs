@@ -28,7 +28,7 @@ namespace Helium.DuplicateFinder.Common
 
         private static void Write<T>(List<List<T>> groups, string path, Func<T, object[]> fields)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
             using (var file = new StreamWriter(path, false))
             {
                 for (int i = 0; i < groups.Count; i++)

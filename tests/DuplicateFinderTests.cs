@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Helium.DuplicateFinder.Business;
 using Helium.DuplicateFinder.Common;
+using Helium.DuplicateFinder.Dal;
 using Helium.Model;
 using HeliumDuplicateFinderComLib;
 using Microsoft.Win32;
@@ -21,7 +22,8 @@ namespace Backend.Tests
         private static readonly string Server = Environment.GetEnvironmentVariable("HELIUM_DB_SERVER") ?? "127.0.0.1";
         private static readonly string User = Environment.GetEnvironmentVariable("HELIUM_DB_USER") ?? "helium";
         private static readonly string Password = Environment.GetEnvironmentVariable("HELIUM_DB_PASSWORD") ?? "helium";
-        private static readonly string ResultFolder = Path.GetTempPath() + "Helium 11\\";
+        private static readonly string Temporary = Path.Combine(Path.GetTempPath(), "helium_dup_tests/");
+        private static readonly string ResultFolder = Temporary + "Helium 11\\";
 
         // Tracks of A: 1, 2 Yesterday (The Beatles), 3 Yesterdy (Beatles), 4 Yesterday (Live), 5 Yesterday (Matt Monro),
         // 6, 7 Intro (Band X, Band Y), 8 Hey Jude, 9 and 10 two titles of one recording (database id mb-help), 11, 12 untitled (left out).
@@ -81,7 +83,7 @@ namespace Backend.Tests
             RegistryKey preferences = Registry.CurrentUser.CreateSubKey(@"Software\Bradevex Software\Helium 11\Preferences");
             RegistryKey paths = preferences.CreateSubKey("Paths");
             paths.SetValue("Recent Database", "");
-            paths.SetValue("Temporary", Path.GetTempPath());
+            paths.SetValue("Temporary", Temporary);
             preferences.SetValue("DatabaseType", 3);
             preferences.SetValue("DatabaseName", "helium_dup_a");
             preferences.SetValue("DatabaseServerName", Server);
@@ -175,6 +177,17 @@ namespace Backend.Tests
         {
             Assert.Equal("2,3", Tracks(DuplicateFinderMode.DupeTitle, 80, "/music/b/"));
             Assert.Equal("1,2,3,5|9,10", Tracks(DuplicateFinderMode.DupeTitle, 80, blackList: true));
+        }
+
+        [Fact]
+        public void RepositoriesCountOnMariaDbAndReportQueryErrors()
+        {
+            // MariaDB's COUNT is a 64-bit integer; 13 ratings of titled tracks, 10 of user 1
+            Assert.Equal(13, new DetailRepository().GetCount(DuplicateFinderMode.DupeTitle, A));
+            Assert.Equal(10, new DetailRepository().GetCount(1, DuplicateFinderMode.DupeTitle, A));
+            Assert.Equal(6, new AlbumRepository().GetCount(DuplicateAlbumFinderMode.DupeAlbums, A));
+            var missing = new LibraryConnection { ConnectionString = A.ConnectionString.Replace("helium_dup_a", "helium_dup_missing"), DatabaseType = DatabaseType.MySql };
+            Assert.ThrowsAny<Exception>(() => new DetailRepository().GetDetails(DuplicateFinderMode.DupeTitle, missing));
         }
 
         [Fact]

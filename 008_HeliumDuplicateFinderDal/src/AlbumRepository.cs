@@ -108,8 +108,7 @@ namespace Helium.DuplicateFinder.Dal
                 try
                 {
                     cn.Open();
-                    int? result = cmd.ExecuteScalar() as int?;
-                    count = result.HasValue ? result.Value : 0;
+                    count = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 catch (Exception ex)
                 {

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Data.SqlServerCe;
 using Helium.Model;
@@ -23,6 +24,7 @@ namespace Helium.DuplicateFinder.Dal
             switch (databaseType)
             {
                 case DatabaseType.Access:
+                    return new OleDbCommand(sql, (OleDbConnection) connection);
                 case DatabaseType.SQLServerExpress:
                 case DatabaseType.SQLServer:
                     return new SqlCommand(sql,(SqlConnection) connection);

@@ -1,3 +1,4 @@
+using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Data.SqlServerCe;
 using Helium.Model;
@@ -24,7 +25,7 @@ namespace Helium.DuplicateFinder.Dal
                     return new SqlConnection(library.ConnectionString);
 
                 case DatabaseType.Access:
-                    return new SqlConnection(library.ConnectionString);
+                    return new OleDbConnection(library.ConnectionString);
 
                 case DatabaseType.SQLCompact:
                     return new SqlCeConnection(library.ConnectionString);

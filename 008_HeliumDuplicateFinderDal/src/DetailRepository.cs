@@ -139,8 +139,7 @@ namespace Helium.DuplicateFinder.Dal
                 try
                 {
                     cn.Open();
-                    int? result = cmd.ExecuteScalar() as int?;
-                    count = result.HasValue ? result.Value : 0;
+                    count = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 catch (Exception ex)
                 {
@@ -180,8 +179,7 @@ namespace Helium.DuplicateFinder.Dal
                 try
                 {
                     cn.Open();
-                    int? result = cmd.ExecuteScalar() as int?;
-                    count = result.HasValue ? result.Value : 0;
+                    count = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 catch (Exception ex)
                 {
@@ -219,6 +217,7 @@ namespace Helium.DuplicateFinder.Dal
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.Message);
+                    throw;
                 }
 
                 return dups;

@@ -243,7 +243,7 @@ namespace Helium.DuplicateFinder.Dal
                 }
                 catch
                 {
-                  break;  //inelegant...  
+                  continue;  //inelegant...  
                 }
             }
 
@@ -286,7 +286,7 @@ namespace Helium.DuplicateFinder.Dal
                 }
                 catch
                 {
-                    break;  //inelegant...  
+                    continue;  //inelegant...  
                 }
             }
         }

@@ -103,7 +103,7 @@ namespace Helium.Facade
 
             if (dupResults != null)
             {
-                var tempPath = Path.GetTempPath() + folderName;
+                var tempPath = GetHMMTempPath;
                 var dupPath = Path.Combine(tempPath, "dupalbumresult.dat");
 
                 DuplicateUtils.GenerateFile(dupResults, dupPath);

@@ -152,6 +152,7 @@ namespace HeliumDuplicateFinderComLib
 
         private void LogError(Exception ex)
         {
+            Directory.CreateDirectory(Path.GetTempPath() + folderName);
             using (StreamWriter sw = new StreamWriter(string.Format("{0}{1}{2}", Path.GetTempPath(), folderName, "\\comerror.log"), true))
             {
 

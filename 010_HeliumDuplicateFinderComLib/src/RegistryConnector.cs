@@ -47,31 +47,31 @@ namespace HeliumDuplicateFinderComLib
 
             RegistryKey rk = Registry.CurrentUser;
             rk = rk.OpenSubKey(HMMRegistryPathPaths);
-            object objValue = rk.GetValue(keyName);
+            object objValue = rk?.GetValue(keyName);
             if (objValue != null)
             {
                 _sqlCompactDB = (string)objValue;
                 
             }
-            rk.Close();
+            rk?.Close();
 
             //Now check for other values
             rk = Registry.CurrentUser;
             rk = rk.OpenSubKey(HMMRegistryPath);
             keyName = "DatabaseType";
-            objValue = rk.GetValue(keyName);
+            objValue = rk?.GetValue(keyName);
             if (objValue != null)
             {
                 _dbType = (int)objValue;
             }
             keyName = "DatabaseName";
-            objValue = rk.GetValue(keyName);
+            objValue = rk?.GetValue(keyName);
             if (objValue != null)
             {
                 _dbName = (string)objValue;
             }
             keyName = "DatabasePassword";
-            objValue = rk.GetValue(keyName);
+            objValue = rk?.GetValue(keyName);
             if (objValue != null)
             {
                 byte[] pwdArray = (byte[])objValue;
@@ -83,24 +83,24 @@ namespace HeliumDuplicateFinderComLib
                 _dbPassword = EncryptDecryptPassword(pwd);
             }
             keyName = "DatabasePort";
-            objValue = rk.GetValue(keyName);
+            objValue = rk?.GetValue(keyName);
             if (objValue != null)
             {
                 _dbPort = (int)objValue;
             }
             keyName = "DatabaseServerName";
-            objValue = rk.GetValue(keyName);
+            objValue = rk?.GetValue(keyName);
             if (objValue != null)
             {
                 _dbServer = (string)objValue;
             }
             keyName = "DatabaseUserName";
-            objValue = rk.GetValue(keyName);
+            objValue = rk?.GetValue(keyName);
             if (objValue != null)
             {
                 _dbUser = (string)objValue;
             }
-            rk.Close();
+            rk?.Close();
 
 
         }
