@@ -162,6 +162,13 @@ namespace Backend.Tests
             Assert.Equal(new[] { "Kid A" }, Values(library.GetMIBAlbumDetailsPage(1, 1, -1), "album", "name"));
             library.SetArtistFilterChar("P");
             Assert.Equal(new[] { "Portishead" }, Values(library.GetMIBArtistDetailsPage(1, 1, 0), "artist", "name"));
+            // a cached root page is the page of its filter character
+            Assert.Equal(new[] { "Kid A" }, Values(library.GetCachedMIBAlbumRoot(1, "tab1"), "album", "name"));
+            Assert.Equal(new[] { "Portishead" }, Values(library.GetCachedMIBArtistRoot(1, "tab1"), "artist", "name"));
+            library.SetAlbumFilterChar("O");
+            library.SetArtistFilterChar("R");
+            Assert.Equal(new[] { "OK Computer" }, Values(library.GetCachedMIBAlbumRoot(1, "tab1"), "album", "name"));
+            Assert.Equal(new[] { "Radiohead" }, Values(library.GetCachedMIBArtistRoot(1, "tab1"), "artist", "name"));
         }
 
         [Fact]

@@ -1,5 +1,9 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using ElviTor;
 using WebServices;
 using Xunit;
@@ -37,6 +41,44 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void ScrobblesThroughAProxyThatAsksForTheUser()
+        {
+            IElviTor lib = new ElviTor.ElviTor();
+            int code;
+            string message;
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            var proxy = new HttpListener();
+            proxy.Prefixes.Add("http://*:" + port + "/");
+            proxy.Start();
+            Task.Run(() =>
+            {
+                while (proxy.IsListening)
+                {
+                    HttpListenerContext context = proxy.GetContext();
+                    bool known = context.Request.Headers["Proxy-Authorization"] == "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("proxyuser:proxypw"));
+                    context.Response.StatusCode = known ? 200 : 407;
+                    context.Response.AddHeader("Proxy-Authenticate", "Basic realm=\"proxy\"");
+                    byte[] answer = Encoding.UTF8.GetBytes(known ? "<lfm status=\"ok\" />" : "<html />");
+                    context.Response.OutputStream.Write(answer, 0, answer.Length);
+                    context.Response.Close();
+                }
+            });
+            try
+            {
+                lib.SetProxyParams("127.0.0.1", "proxyuser", "proxypw", port);
+                Assert.True(lib.PostToLastFMEx("anykey", "helium", "Portishead", "Roads", "Dummy", "", "", 303, out code, out message), message);
+            }
+            finally
+            {
+                Lastfm.Lib.Proxy = null;
+                proxy.Stop();
+            }
+        }
+
+        [Fact]
         public void AWrongPasswordOrSessionKeyFails()
         {
             IElviTor lib = new ElviTor.ElviTor();
@@ -64,6 +106,8 @@ namespace Backend.Tests
 
             Assert.True(lib.AddToPlaylistEx(key, "Portishead", "Wandering Star", "helium", out code, out message));
             Assert.False(lib.AddToPlaylistEx(key, "Portishead", "Numb", "quiet", out code, out message));
+            Assert.False(lib.AddToPlaylistEx(key, "Portishead", "Numb", "nobody", out code, out message));
+            Assert.Equal(999, code);
 
             Assert.Equal(new[] { "playlist.addTrack helium: artist=Portishead; playlistID=2615079; track=Wandering Star" },
                 Recorded("playlist.addTrack").Where(line => line.Contains("Wandering Star") || line.Contains("Numb")));

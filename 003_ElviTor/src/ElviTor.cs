@@ -231,7 +231,7 @@ namespace ElviTor
             errorMessage = string.Empty;
 
             if (!string.IsNullOrEmpty(_pAddress))
-                Lib.Proxy = new System.Net.WebProxy(_pAddress, _pPort);
+                Lib.Proxy = new System.Net.WebProxy(_pAddress, _pPort) { Credentials = new NetworkCredential(_pUser, _pPassword) };
 
             Session _lSession = new Session(API_KEY, API_SECRET, sessionKey);
             Connection conn = new Connection(CLIENT_NAME, CLIENT_VERSION, userName, _lSession);
@@ -357,7 +357,17 @@ namespace ElviTor
             errorCode = 0;
             errorMessage = string.Empty;
 
-            string pID = getPlaylistID(userName);
+            string pID = string.Empty;
+
+            try
+            {
+                pID = getPlaylistID(userName);
+            }
+            catch (Exception ex)
+            {
+                errorCode = 999;
+                errorMessage = ex.Message;
+            }
 
             int _playlistID = -1;
 

@@ -105,12 +105,12 @@ namespace HeliumHost
 
         public static string Describe(object value)
         {
-            if (value == null || value is string || value.GetType().IsPrimitive || value is Enum)
+            if (value == null || value is string || value.GetType().IsPrimitive || value is Enum || value is DateTime)
                 return value == null ? "(null)" : value.ToString();
             if (value is IEnumerable)
                 return "[" + string.Join(", ", ((IEnumerable)value).Cast<object>().Select(Describe)) + "]";
             var props = value.GetType().GetInterfaces().Concat(new[] { value.GetType() }).SelectMany(t => t.GetProperties())
-                .GroupBy(p => p.Name).Select(g => g.First());
+                .Where(p => p.GetIndexParameters().Length == 0).GroupBy(p => p.Name).Select(g => g.First());
             return "{" + string.Join("; ", props.Select(p => p.Name + "=" + Describe(p.GetValue(value, null)))) + "}";
         }
 

@@ -5,7 +5,7 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
 {
-    public class SqlCeEngine
+    public class SqlCeEngine : IDisposable
     {
         private readonly string _file;
 
@@ -30,6 +30,10 @@ namespace System.Data.SqlServerCe
                 using (var cmd = new SqliteCommand("VACUUM", cn))
                     cmd.ExecuteNonQuery();
             }
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

@@ -107,7 +107,8 @@ namespace RenbeZo.Helium.DB.Data
                         Execute(false, "CREATE DATABASE [" + _databaseName + "]");
                         break;
                     case DatabaseType.SQLCompact:
-                        new SqlCeEngine(SqlCompactConnectionString(_filename)).CreateDatabase();
+                        using (SqlCeEngine engine = new SqlCeEngine(SqlCompactConnectionString(_filename)))
+                            engine.CreateDatabase();
                         break;
                     case DatabaseType.Access:
                         Object catalog = Activator.CreateInstance(Type.GetTypeFromProgID("ADOX.Catalog"));
@@ -285,7 +286,8 @@ namespace RenbeZo.Helium.DB.Data
         {
             Run(() =>
             {
-                new SqlCeEngine(SqlCompactConnectionString(databaseName)).Shrink();
+                using (SqlCeEngine engine = new SqlCeEngine(SqlCompactConnectionString(databaseName)))
+                    engine.Shrink();
                 return true;
             }, false);
         }

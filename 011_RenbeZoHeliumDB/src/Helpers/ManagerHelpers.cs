@@ -88,11 +88,15 @@ namespace RenbeZo.Helium.DB.Helpers
                 connection.Open();
                 foreach (String[] playlist in playlists)
                 {
-                    Command(connection, "INSERT INTO tblPlaylists (User_ID, PlaylistName, PlaylistType, MaxItems, CreatedDate) VALUES (@p0, @p1, 1, 25, @p2)",
-                            userId, playlist[0], DateTime.Now).ExecuteNonQuery();
-                    Object id = Command(connection, "SELECT MAX(Playlist_ID) FROM tblPlaylists WHERE User_ID = @p0", userId).ExecuteScalar();
-                    Command(connection, "INSERT INTO tblPlaylistSource (Playlist_ID, SourceField, SourceOperator, SourceValue) VALUES (@p0, @p1, @p2, @p3)",
-                            Convert.ToInt32(id), playlist[1], playlist[2], playlist[3]).ExecuteNonQuery();
+                    using (IDbCommand command = Command(connection, "INSERT INTO tblPlaylists (User_ID, PlaylistName, PlaylistType, MaxItems, CreatedDate) VALUES (@p0, @p1, 1, 25, @p2)",
+                            userId, playlist[0], DateTime.Now))
+                        command.ExecuteNonQuery();
+                    Object id;
+                    using (IDbCommand command = Command(connection, "SELECT MAX(Playlist_ID) FROM tblPlaylists WHERE User_ID = @p0", userId))
+                        id = command.ExecuteScalar();
+                    using (IDbCommand command = Command(connection, "INSERT INTO tblPlaylistSource (Playlist_ID, SourceField, SourceOperator, SourceValue) VALUES (@p0, @p1, @p2, @p3)",
+                            Convert.ToInt32(id), playlist[1], playlist[2], playlist[3]))
+                        command.ExecuteNonQuery();
                 }
             }
         }

@@ -316,7 +316,7 @@ namespace RenbeZo.Helium.DB.Data
 
         public String GetMIBCachedAlbumRootDocument(Int32 userId, AlbumsPagingList list, String tabName)
         {
-            return Cached("albumroot|" + userId, tabName, () => GetMIBAlbumRootDocument(userId, list));
+            return Cached("albumroot|" + userId + "|" + AlbumFilterChar, tabName, () => GetMIBAlbumRootDocument(userId, list));
         }
 
         public String GetMIBArtistRootDocument(Int32 userId, ArtistsPagingList list, Boolean albumArtists)
@@ -328,7 +328,7 @@ namespace RenbeZo.Helium.DB.Data
 
         public String GetMIBCachedArtistRootDocument(Int32 userId, ArtistsPagingList list, Boolean albumArtists, String tabName)
         {
-            return Cached("artistroot|" + userId + "|" + albumArtists, tabName, () => GetMIBArtistRootDocument(userId, list, albumArtists));
+            return Cached("artistroot|" + userId + "|" + albumArtists + "|" + ArtistFilterChar, tabName, () => GetMIBArtistRootDocument(userId, list, albumArtists));
         }
 
         public String GetMIBPlaylists(Int32 folderId, Int32 userId)
