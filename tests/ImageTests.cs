@@ -67,7 +67,7 @@ namespace Backend.Tests
             Assert.Equal(new[] { 600, 590, 1 }, new[] { album[1].Width, album[1].Height, (int)album[1].ImageType });
             Assert.Equal(new Size(150, 148), SizeOf(album[1].ThumbnailFile));
             Assert.Equal(8, artist.Count);
-            Assert.Equal(new[] { "ABBA, band portrait 1976", "ABBA logo", "ABBA - Gold, front cover", "ABBA - Ring Ring, front cover" }, artistPage2.Descriptions);
+            Assert.Equal(new[] { "ABBA in concert, Wembley Arena 1979", "ABBA, band portrait 1976", "ABBA logo", "ABBA - Gold, front cover", "ABBA - Ring Ring, front cover" }, artistPage2.Descriptions);
             Assert.Equal(new[] { "Blue Note Records label logo", "Blue Note Records 1500 series label" }, label.Descriptions);
             Assert.All(label, m => Assert.Equal("Google", m.Source));
         }
@@ -94,6 +94,7 @@ namespace Backend.Tests
                 artist.Descriptions);
             Assert.Contains("<Summary>Polar Music label logo</Summary>", answer);
             Assert.Contains("<Summary>Polar Music studio, Stockholm</Summary>", answer);
+            Assert.Contains("totalResultsReturned=\"1\"", downloader.getData("Polar Music & studio"));
         }
 
         [Fact]
@@ -133,6 +134,9 @@ namespace Backend.Tests
             Assert.Contains("Marta Solberg", (string)result.Element("biography"));
             Assert.Equal("Marta Solberg", result.Descendants("ArtistName").Single().Value);
             Assert.Equal(new Size(500, 500), SizeOf((string)result.Element("picture")));
+            string byUrl = "http://ws.audioscrobbler.com/2.0/?method=artist.getinfo&artist=Nordlys&api_key=YOUR_LASTFM_API_KEY";
+            manager.GetArtistResult(lastFm, "Nordlys", byUrl); // its connection must be released for the next calls
+            Assert.Contains("Tromsø", (string)XElement.Parse(manager.GetArtistResult(lastFm, "Nordlys", byUrl)).Element("biography"));
         }
 
         [Fact]
@@ -161,6 +165,8 @@ namespace Backend.Tests
             int lastFm = PluginManagerTests.IndexOf(manager, "LastFm Plug-in");
             Assembly plugin = Assembly.LoadFile(Path.Combine(PluginManagerTests.PluginFolder, "LastFmPlugin.dll"));
             int saved = new PluginSettings("lastfm-plugin-1.1.dat").GetInt("ActiveLanguage", 0);
+            File.WriteAllText(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Lornevik Software\\truncated.dat", "trunc");
+            Assert.Equal(7, new PluginSettings("truncated.dat").GetInt("ActiveLanguage", 7));
             try
             {
                 foreach (string language in new[] { "de", "en" })

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using System.Xml.Serialization;
 using Lornevik.APIs.APIBase.Audio;
 using Lornevik.APIs.APIBase.Audio.Relations;
 using Lornevik.APIs.APIBase.Forms;
@@ -80,7 +81,7 @@ namespace Backend.Tests
             Assert.Equal("0f1e2d3c-4b5a-4968-8776-a5b4c3d2e1f0", (string)byName.Element("mb-release-id"));
             Assert.Equal("2009", (string)byName.Element("release-year"));
 
-            Assert.Equal("2b3c4d5e-6f70-4182-93a4-b5c6d7e8f9a0", manager.GetTrackInformationSearch(i, Input("<album>Stille Vann</album>"), "", "", 1));
+            Assert.Equal("2b3c4d5e-6f70-4182-93a4-b5c6d7e8f9a0", (string)Album(manager.GetTrackInformationSearch(i, Input("<album>Stille Vann</album>"), "", "", 1)).Descendants("id").Single());
             Assert.Equal("a1c0ffee-0006-4abc-8def-000000000006", manager.GetTrackInformationResult(i, "", Prints(Stille)));
         }
 
@@ -100,6 +101,7 @@ namespace Backend.Tests
             Assert.Equal(new[] { "Stille", "Marta Solberg", "Stille Vann", "1" },
                 new[] { "title", "artist", "album", "current-track" }.Select(n => (string)track.Element(n)));
             Assert.Equal("Havet", Titles(Album(manager.GetTrackInformationResult(i, Prints("<fingerprint duration=\"264\">AQAD9zYdf2GNFTLnDiDipmaN5_R-hGflRtU-yOKhJXvbJWybPk-7SYFG73Awy_lT</fingerprint>"), "")))[0]);
+            Assert.Equal(new BradevexEmptyPluginResult().toXML(), manager.GetTrackInformationResult(i, Input(""), ""));
         }
 
         [Fact]
@@ -113,6 +115,7 @@ namespace Backend.Tests
             string data = (string)Album(manager.GetTrackInformationSearch(i, "", "", extra, 1)).Descendants("data").Single();
             XElement album = Album(manager.GetTrackInformationResult(i, "", data));
             Assert.Equal(new[] { "Fjord", "", "Stille" }, Titles(album));
+            Assert.Equal(data, (string)Album(manager.GetTrackInformationSearch(i, "", "", extra.Replace("<?xml version=\"1.0\"?>", ""), 1)).Descendants("data").Single());
             Assert.Equal(new[] { "Frost (Deluxe Edition)", "", "Stille Vann" }, album.Descendants("album").Select(a => a.Value));
             Assert.Equal("Solberg, Marta", (string)album.Descendants("sort-artist").Last());
 
@@ -143,6 +146,7 @@ namespace Backend.Tests
             Assert.Equal(new object[] { "Stille Vann", "Marta Solberg", 2012, "£8.99" }, new object[] { release.Title, release.Artist, release.ReleaseYear, release.Price });
             Assert.Equal(new[] { "Stille", "Havet" }, client.GetTracksFromRelease("557", "GB").Select(t => t.Title));
             Assert.Equal(new[] { "Isbre Nordlys 55501", "Isbre (live) Nordlys 55604" }, client.SearchSong("Nordlys", "Isbre").Select(s => s.Title + " " + s.Artist + " " + s.SevenDigitalTrackId));
+            Assert.Empty(client.SearchSong("Nordlys", "Isbre & Fjord"));
         }
 
         [Fact]
@@ -228,6 +232,7 @@ namespace Backend.Tests
             Assert.Equal(new[] { "Nordlys", "NO" }, new[] { (string)parts[0].Element("name"), (string)parts[0].Element("country") });
             Assert.Single(parts[0].Element("relations").Elements());
             Assert.Single(parts[0].Element("urls").Elements());
+            Assert.Single(((ArtistResult)new XmlSerializer(typeof(ArtistResult)).Deserialize(parts[0].CreateReader())).URLList);
             XElement album = parts[1];
             Assert.Equal(new[] { "Frost", "Polarlys Records", "2" }, new[] { "title", "publisher", "total-cds" }.Select(n => (string)album.Element(n)));
             Assert.Equal(new[] { "Isbre", "Fjord" }, Titles(album));

@@ -219,7 +219,11 @@ namespace AcoustIDPlugin
             MusicBrainzInputClass mbi = MusicBrainzInputHelper.ParseMBInput(title);
             MusicBrainzClient mbc = new MusicBrainzClient();
             string artistID = string.Empty;
-           return mbc.GetReleaseIDByAlbumName(mbi, out artistID);
+            string releaseID = mbc.GetReleaseIDByAlbumName(mbi, out artistID);
+            BradevexPluginResult ipr = new BradevexPluginResult();
+            if (releaseID != string.Empty)
+                ipr.SearchResults.ResultList.Add(new SearchResultItem { Title = mbi.AlbumName, ID = releaseID });
+           return ipr.toXML();
 
 
 

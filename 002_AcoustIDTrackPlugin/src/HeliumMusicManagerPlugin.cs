@@ -69,6 +69,9 @@ namespace AcoustIDTrackPlugin
 
             TrackInformation trackData = null;
 
+            if (recordings.Count == 0)
+                return new Lornevik.BrilaLix.ResultTypes.BradevexEmptyPluginResult().toXML();
+
             // get detailed track data from last.fm
             AcoustIDRecording first = recordings[0];
             if (!string.IsNullOrEmpty(first.RecordingMBID))

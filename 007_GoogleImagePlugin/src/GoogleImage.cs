@@ -87,7 +87,9 @@ namespace GoogleImagePlugin
 	            Image image;
 	            using (WebResponse response = request.GetResponse())
 	            {
-			            image = Image.FromStream(response.GetResponseStream());
+			            MemoryStream imageStream = new MemoryStream();
+			            response.GetResponseStream().CopyTo(imageStream);
+			            image = Image.FromStream(imageStream);
 	            }
 	            return image;
             }

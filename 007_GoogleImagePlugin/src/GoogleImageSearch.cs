@@ -171,6 +171,8 @@ namespace GoogleImagePlugin
 			int currentRank = 1;
 
 		    var obj = JsonConvert.DeserializeObject(jsonArray) as JObject;
+		    if (obj["responseData"].Type == JTokenType.Null)
+		        return;
 		    var ll = from p in obj["responseData"]["results"].Children()
 				     select p;
     

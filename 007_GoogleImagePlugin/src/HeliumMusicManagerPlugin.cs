@@ -35,7 +35,7 @@ namespace GoogleImagePlugin
         {
             GoogleImageSearch search = new GoogleImageSearch();
             search.AllWords.Add(searchexpr);
-            search.grabData(page * 9);
+            search.grabData(page * GoogleImageSearch.ITEM_PER_PG);
 
             BradevexImageMatchInfo matchInfo = new BradevexImageMatchInfo();
 

@@ -58,9 +58,13 @@ namespace RenbeZo
                     if (pluginInterface != null)
                     {
                         loaded = true;
-                        plugin.PluginName = pluginInterface.PluginName();
-                        plugin.PluginVersion = pluginInterface.PluginVersion();
-                        plugin.InternalPluginType = (int)pluginInterface.InternalPluginType();
+                        try
+                        {
+                            plugin.PluginName = pluginInterface.PluginName();
+                            plugin.PluginVersion = pluginInterface.PluginVersion();
+                            plugin.InternalPluginType = (int)pluginInterface.InternalPluginType();
+                        }
+                        catch (Exception will) { loaded = false; }
                         plugin.filename = file;
                         if (pluginInterface is IDisposable)
                             (pluginInterface as IDisposable).Dispose();

@@ -45,13 +45,13 @@ namespace Lornevik.APIs.EchoNest
                     {
                         Name = e.Element("name").GetStringValue(),
                         Videos = GetVideos( e.Elements("video") ),
-                        Biographies = GetBiographies( e.Element("biographies").Elements("biography").Where(z => z.Element("truncated") == null) ),
-                        News = GetNews( e.Element("news").Elements("news") ),
-                        Reviews = GetReviews( e.Element("reviews").Elements("review") ),
-                        URLList = GetUrls( e.Element("urls").Elements() ),
-                        TwitterID = GetForeignIdByCatalog( e.Element("foreign_ids").Elements("foreign_id"), "twitter" ),
-                        SevenDigitalArtistId = GetForeignIdByCatalog( e.Element("foreign_ids").Elements("foreign_id"), EN_CATALOG_ID ),
-                        FacebookArtistId = GetForeignIdByCatalog( e.Element("foreign_ids").Elements("foreign_id"), "facebook" )
+                        Biographies = GetBiographies( e.Elements("biographies").Elements("biography").Where(z => z.Element("truncated") == null) ),
+                        News = GetNews( e.Elements("news").Elements("news") ),
+                        Reviews = GetReviews( e.Elements("reviews").Elements("review") ),
+                        URLList = GetUrls( e.Elements("urls").Elements() ),
+                        TwitterID = GetForeignIdByCatalog( e.Elements("foreign_ids").Elements("foreign_id"), "twitter" ),
+                        SevenDigitalArtistId = GetForeignIdByCatalog( e.Elements("foreign_ids").Elements("foreign_id"), EN_CATALOG_ID ),
+                        FacebookArtistId = GetForeignIdByCatalog( e.Elements("foreign_ids").Elements("foreign_id"), "facebook" )
                     }).FirstOrDefault();
 
                     ret = r;
@@ -66,7 +66,7 @@ namespace Lornevik.APIs.EchoNest
 
         public List<TrackInformation> SearchSong(string artist, string title)
         {
-            string url = string.Format(EN_BASE_URL, EN_METHOD_SONG_SEARCH, string.Format("{0}&{1}", string.Format(EN_PARAM_SONG_SEARCH_ARTIST_TITLE, artist, title), EN_BUCKET_SONG_INFO));
+            string url = string.Format(EN_BASE_URL, EN_METHOD_SONG_SEARCH, string.Format("{0}&{1}", string.Format(EN_PARAM_SONG_SEARCH_ARTIST_TITLE, Uri.EscapeDataString(artist), Uri.EscapeDataString(title)), EN_BUCKET_SONG_INFO));
 
             XDocument xmlDoc = XDocument.Load(url);
 

@@ -208,7 +208,7 @@ namespace Lornevik.BrilaLix.ResultTypes
             {
                 isEmpty = res.IsEmpty;
 
-                biography = res.biography;
+                biography = new CDATA(res.biography.Text);
                 BornName = res.BornName;
                 Country = res.Country;
                 DisbandedDate = res.DisbandedDate;
@@ -218,9 +218,9 @@ namespace Lornevik.BrilaLix.ResultTypes
                 IsGroup = res.IsGroup;
                 Name = res.Name;
                 PictureFile = res.PictureFile;
-                RelationList = res.RelationList;
+                RelationList = new List<RelationItem>(res.RelationList);
                 SortName = res.SortName;
-                URLList = res.URLList;
+                URLList = new List<string>(res.URLList);
                 MusicBrainzArtistID = res.MusicBrainzArtistID;
             }
             else

@@ -36,7 +36,7 @@ namespace Lornevik.APIs.APIBase
 
         public void ReadXml(XmlReader reader)
         {
-            text = reader.ReadString();
+            text = reader.ReadElementContentAsString();
         }
 
         public void WriteXml(XmlWriter writer)

@@ -20,8 +20,7 @@ namespace Lornevik.BrilaLix.Helpers
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xmlExtraInfo);
 
-            XmlNode node = doc.FirstChild;
-            node = node.NextSibling;
+            XmlNode node = doc.DocumentElement;
             node = node.FirstChild;
             while (node != null)
             {

@@ -75,7 +75,9 @@ namespace Lornevik.Utils
                 Image img;
                 using (WebResponse webResponse = webRequest.GetResponse())
                 {
-                    img = Image.FromStream(webResponse.GetResponseStream());
+                    MemoryStream imageStream = new MemoryStream();
+                    webResponse.GetResponseStream().CopyTo(imageStream);
+                    img = Image.FromStream(imageStream);
                 }
 
                 try
@@ -98,6 +100,7 @@ namespace Lornevik.Utils
                     }
 
                     img.Save(resultingFilename);
+                    img.Dispose();
                 }
                 catch (Exception)
                 {
@@ -123,12 +126,15 @@ namespace Lornevik.Utils
                 Image img;
                 using (WebResponse webResponse = webRequest.GetResponse())
                 {
-                    img = Image.FromStream(webResponse.GetResponseStream());
+                    MemoryStream imageStream = new MemoryStream();
+                    webResponse.GetResponseStream().CopyTo(imageStream);
+                    img = Image.FromStream(imageStream);
                 }
                 Width = img.Width;
                 Height = img.Height;
 
                 img.Save(resultingFilename);
+                img.Dispose();
                 return true;
             }
             catch (WebException)
@@ -154,8 +160,9 @@ namespace Lornevik.Utils
                 WebRequest webRequest = WebRequest.Create(url);
                 using (WebResponse webResponse = webRequest.GetResponse())
                 {
-
-                    return Image.FromStream(webResponse.GetResponseStream());
+                    MemoryStream imageStream = new MemoryStream();
+                    webResponse.GetResponseStream().CopyTo(imageStream);
+                    return Image.FromStream(imageStream);
                 }
             }
             catch (WebException webEx)

@@ -141,7 +141,7 @@ namespace LastFmPlugin
         
         public int ConfigurePlugin() 
         {
-            LastFmConfigForm conf = new LastFmConfigForm();
+            using LastFmConfigForm conf = new LastFmConfigForm();
 
             System.Windows.Forms.DialogResult result = conf.ShowDialog();
             

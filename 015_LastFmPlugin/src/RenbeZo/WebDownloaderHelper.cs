@@ -10,10 +10,12 @@ namespace RenbeZo
         {
             StringBuilder sb = new StringBuilder();
             byte[] buf = new byte[8192];
+            char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buf.Length)];
+            Decoder decoder = Encoding.UTF8.GetDecoder();
 
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             request.Timeout = 4000;
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();  
+            using HttpWebResponse response = (HttpWebResponse)request.GetResponse();  
             Stream resstream = response.GetResponseStream();  
             string str = null;  
             int count = 0;  
@@ -23,7 +25,7 @@ namespace RenbeZo
                 count = resstream.Read(buf, 0, buf.Length);  
                 if (count != 0)  
                 {  
-                    str = Encoding.ASCII.GetString(buf, 0, count);  
+                    str = new string(chars, 0, decoder.GetChars(buf, 0, count, chars, 0));  
                     sb.Append(str);  
                 }  
             }  

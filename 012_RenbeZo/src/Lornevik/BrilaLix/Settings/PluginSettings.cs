@@ -59,6 +59,9 @@ namespace Lornevik.BrilaLix.Settings
             catch (IOException)
             {
             }
+            catch (SerializationException)
+            {
+            }
             return s;
         }
 
