@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Jobs G1, Y1, M2 (and L1): image downloads and pictures through the plug-in manager, against the stand-in</summary>
+    /// <summary>Image downloads and pictures through the plug-in manager, against the stand-in</summary>
     public class ImageTests
     {
         private readonly IBradevexPluginManager manager = new BradevexPluginManager();

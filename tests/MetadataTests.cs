@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Jobs A1, A2, B1 and E1 against the web-services stand-in, started in-process</summary>
+    /// <summary>The AcoustID, AcoustID Track and MusicBrainz plug-ins and the Echo Nest client against the web-services stand-in, started in-process</summary>
     public class MetadataTests
     {
         private const string Nordlys = "6a1f3b7e-0b1c-4d2e-9f3a-1b2c3d4e5f60";

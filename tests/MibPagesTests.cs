@@ -11,7 +11,7 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>
-    /// The MiB pages (K4 to K9) through BradevexDBLibrary on a MariaDB library filled from examples/mib-library.sql,
+    /// The MiB pages through BradevexDBLibrary on a MariaDB library filled from examples/mib-library.sql,
     /// with 21 more albums "Zz .." of 1950 for the paging
     /// </summary>
     public class MibPagesTests : IClassFixture<MibPagesTests.Library>
@@ -72,21 +72,21 @@ namespace Backend.Tests
         public void PagesOfEachJobAreComputedFromTheLibraryForTheirArguments()
         {
             BradevexDBLibrary library = Connect();
-            // K4 browse pages
+            // browse pages
             Assert.Equal(new[] { "Homogenic", "OK Computer" }, Values(library.GetMIBYearPage(1997, 1), "album", "name"));
             Assert.Equal(new[] { "Kid A" }, Values(library.GetMIBYearPage(2000, 1), "album", "name"));
             Assert.Equal(new[] { "Teardrop", "Airbag", "Paranoid Android" }, Values(library.GetMIBPlaylistContents(1, 3), "track", "title"));
             Assert.Equal(new[] { "Joga", "Paranoid Android", "Airbag" }, Values(library.GetMIBPlaylistContents(1, 1), "track", "title"));
-            // K5 paged lists: the user's favourites
+            // paged lists: the user's favourites
             Assert.Equal(new[] { "Mezzanine", "OK Computer" }, Values(library.GetMIBFavAlbumPage(1, 1), "album", "name"));
             Assert.Equal(new[] { "Homogenic" }, Values(library.GetMIBFavAlbumPage(1, 2), "album", "name"));
-            // K6 charts and top lists
+            // charts and top lists
             Assert.Equal("Airbag", Values(library.GetMIBRollingOverallChartsByTrack(1), "track", "name")[0]);
             Assert.Equal(new[] { "Massive Attack", "Radiohead", "Portishead", "Bjork" }, Values(library.GetMIBTopArtists(1), "item", "name"));
-            // K7 search and its paging documents
+            // search and its paging documents
             Assert.Equal(new[] { "Teardrop", "Teardrop", "Teardrop (Mad Professor Mix)" }, Values(library.GetMIBSearch(1, "Tear", 0), "track", "title"));
             Assert.Equal(new[] { "Teardrop" }, Values(library.GetMIBSearchAlbumPaging(1, 1), "album", "name"));
-            // K8 now playing, summaries, gadgets
+            // now playing, summaries, gadgets
             Assert.Equal(new[] { "Angel", "Teardrop" }, XDocument.Parse(library.GetNowPlayingPage(1, 9, 0)).Root.Element("albumtracks").Elements("track").Select(t => (string)t.Element("title")));
             Assert.Equal(new[] { "3" }, Values(library.GetSummaryForAlbum(1, 1), "totals", "tracks"));
             Assert.Equal(new[] { "In the next world war" }, Values(library.GetGadgetLyrics(1, 1), "lyrics", "text"));
@@ -96,7 +96,7 @@ namespace Backend.Tests
             Assert.Equal(start, library.GetCachedStartPage(1, "tab2"));
             library.ClearMIBCahe(0);
             Assert.Equal("Aaa New", Values(library.GetCachedStartPage(1, "tab2"), "album", "name")[0]);
-            // K9 discover: the host's similar artists matched against the library, the online album from 7digital through the stand-in
+            // discover: the host's similar artists matched against the library, the online album from 7digital through the stand-in
             string similar = library.GetDiscoverArtistsPageSimilar("Radiohead", 1,
                 "<lfm><similarartists><artist><name>Portishead</name><match>0.9</match></artist><artist><name>Tricky</name></artist></similarartists></lfm>");
             Assert.Equal(new[] { "1", "0" }, Values(similar, "artist", "inlibrary"));

@@ -11,7 +11,7 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>
-    /// K10: the WS_* calls of Bradevex.DBLibrary on the library that WebServiceLibrary.sql fills (database helium_ws_test).
+    /// The WS_* calls of Bradevex.DBLibrary on the library that WebServiceLibrary.sql fills (database helium_ws_test).
     /// </summary>
     public class WebServiceTests
     {

@@ -7,7 +7,7 @@ using System.Xml.Linq;
 namespace RenbeZo.Helium.DB.Data
 {
     /// <summary>
-    /// The MiB charts (K6), counted from the user's play history, and the top and most played lists, from the
+    /// The MiB charts, counted from the user's play history, and the top and most played lists, from the
     /// user's ratings and play counts
     /// </summary>
     public partial class Manager

@@ -10,7 +10,7 @@ using Lornevik.APIs.EchoNest;
 namespace RenbeZo.Helium.DB.Data
 {
     /// <summary>
-    /// The Discover pages (K9): the library's artists and tracks, the similar ones that the host passes as XML matched
+    /// The Discover pages: the library's artists and tracks, the similar ones that the host passes as XML matched
     /// against the library, and the online pages from the Echo Nest client and 7digital
     /// </summary>
     public partial class Manager

@@ -7,7 +7,7 @@ using Helium.Models;
 namespace RenbeZo.Helium.DB.Data
 {
     /// <summary>
-    /// The paged MiB lists (K5) and the search (K7): the lists hold the rows of their last query; a page is taken
+    /// The paged MiB lists and the search: the lists hold the rows of their last query; a page is taken
     /// from the held (sorted) rows
     /// </summary>
     public partial class Manager

@@ -6,7 +6,7 @@ using System.Xml.Linq;
 namespace RenbeZo.Helium.DB.Data
 {
     /// <summary>
-    /// Now playing, the summaries and the gadgets (K8)
+    /// Now playing, the summaries and the gadgets
     /// </summary>
     public partial class Manager
     {

@@ -10,7 +10,7 @@ using RenbeZo.Helium.DB.Helpers.Translation;
 namespace RenbeZo.Helium.DB.Data
 {
     /// <summary>
-    /// The MiB browse pages (K4): each a document of the library's rows for its arguments
+    /// The MiB browse pages: each a document of the library's rows for its arguments
     /// </summary>
     public partial class Manager
     {
