@@ -178,8 +178,8 @@ namespace ElviTor
         
         string getPlaylistID(string userName)
         {
-            string _pUserName = string.Format(getPlsURL, userName, API_KEY);
-            XDocument playlists = XDocument.Load(_pUserName);
+            string _pURL = string.Format(getPlsURL, userName, API_KEY);
+            XDocument playlists = XDocument.Load(_pURL);
 
             IEnumerable<string> _psID = from playlist in
                                             playlists.Element("lfm").Element("playlists").Elements("playlist")

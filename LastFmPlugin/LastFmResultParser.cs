@@ -21,26 +21,26 @@ namespace LastFmPlugin
             var thumbsLinq = from images in xdoc.Element("lfm").Element("artist").Elements("image")
                              select new { size = images.Attribute("size").Value, url = images.Value };
 
-            string spctr = string.Empty;
-            string spcframe = string.Empty;
-            string ppcframe = string.Empty;
-            string pctr = string.Empty;
-            string gppctr = string.Empty;
+            string largeUrl = string.Empty;
+            string mediumUrl = string.Empty;
+            string smallUrl = string.Empty;
+            string extraLargeUrl = string.Empty;
+            string megaUrl = string.Empty;
 
             foreach (var thumb in thumbsLinq) {
-                if (thumb.size == "mega") gppctr = thumb.url;
-                else if (thumb.size == "extralarge") pctr = thumb.url;
-                else if (thumb.size == "large") spctr = thumb.url;
-                else if (thumb.size == "medium") spcframe = thumb.url;
-                else if (thumb.size == "small") ppcframe = thumb.url;
+                if (thumb.size == "mega") megaUrl = thumb.url;
+                else if (thumb.size == "extralarge") extraLargeUrl = thumb.url;
+                else if (thumb.size == "large") largeUrl = thumb.url;
+                else if (thumb.size == "medium") mediumUrl = thumb.url;
+                else if (thumb.size == "small") smallUrl = thumb.url;
             }
 
             string urlToUse = string.Empty;
-            if (gppctr != string.Empty) urlToUse = gppctr;
-            else if (pctr != string.Empty) urlToUse = pctr;
-            else if (spctr != string.Empty) urlToUse = spctr;
-            else if (spcframe != string.Empty) urlToUse = spcframe;
-            else if (ppcframe != string.Empty) urlToUse = ppcframe;
+            if (megaUrl != string.Empty) urlToUse = megaUrl;
+            else if (extraLargeUrl != string.Empty) urlToUse = extraLargeUrl;
+            else if (largeUrl != string.Empty) urlToUse = largeUrl;
+            else if (mediumUrl != string.Empty) urlToUse = mediumUrl;
+            else if (smallUrl != string.Empty) urlToUse = smallUrl;
 
             string tmppath = Path.GetTempPath() + Path.GetFileName(urlToUse);
 

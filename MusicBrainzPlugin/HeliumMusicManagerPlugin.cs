@@ -132,13 +132,13 @@ public class HeliumMusicManagerPlugin : IBradevexPluginInterface, IBradevexTrack
         MusicBrainzInputClass mbInput = MusicBrainzInputHelper.ParseMBInput(id);
 
         MusicBrainzClient mbClient = new MusicBrainzClient();
-        string releaseID = string.Empty;
-        string returnString = mbClient.GetReleaseIDByAlbumName(mbInput, out releaseID);
+        string artistID = string.Empty;
+        string releaseID = mbClient.GetReleaseIDByAlbumName(mbInput, out artistID);
 
-        if (returnString != string.Empty)
+        if (releaseID != string.Empty)
         {
 
-            AlbumInformation newAlbumInformation = mbClient.GetAlbumInformationByMBID(returnString);
+            AlbumInformation newAlbumInformation = mbClient.GetAlbumInformationByMBID(releaseID);
 
             BradevexPluginResult tempResult = new BradevexPluginResult();
             tempResult.Album.IsEmpty = false;
@@ -167,7 +167,7 @@ public class HeliumMusicManagerPlugin : IBradevexPluginInterface, IBradevexTrack
             if (string.IsNullOrEmpty(tempResult.Album.PictureFile))
             {
                 LastFMClient lmClient = new LastFMClient();
-                AlbumInformation lastFMAlbumInformation = lmClient.GetAlbumInformationByMBID(returnString, 0);
+                AlbumInformation lastFMAlbumInformation = lmClient.GetAlbumInformationByMBID(releaseID, 0);
                 tempResult.Album.MergeWithAlbumInformation(lastFMAlbumInformation);
             }
 
