@@ -316,8 +316,7 @@ namespace RenbeZo
 		/// <returns></returns>
 		public string GetPicture(int index, string url)
 		{
-			string filePath = pluginList.getPicture(index, url);
-			return filePath;
+			return pluginList.getPicture(index, url);
 		}
 
 		/// <summary>

@@ -80,9 +80,7 @@ namespace ElviTor
         private string GetSessionKey()
         {
            
-            string _sKey = string.Empty;
-           
-            return _sKey;
+            return string.Empty;
         }
 
         #region IElviTor Members
@@ -128,9 +126,7 @@ namespace ElviTor
             errorCode = 0;
             errorMessage = string.Empty;
 
-            bool success = false;
-
-            return success;
+            return false;
 
         }
 

@@ -56,9 +56,7 @@ namespace GoogleImagePlugin
 			        matchInfo.ImageType = (byte) (BradevexPictureType.Front);
 			        matchInfo.Source = "Google";
 
-	                bool rslt = callback.NotifyClient(matchInfo);
-
-			        if (!rslt)
+			        if (!callback.NotifyClient(matchInfo))
 			        {
 				        break;
 			        }

@@ -96,7 +96,7 @@ namespace Helium.Facade
                     break;
             }
 
-            var libraryConnection = new LibraryConnection()
+            return new LibraryConnection()
             {
                 ConnectionString = cs,
                 DatabaseType = proxy.DatabaseType, 
@@ -105,8 +105,6 @@ namespace Helium.Facade
                 LibraryName = proxy.LibraryName
                 
             };
-
-            return libraryConnection;
         }
     }
 }

@@ -46,15 +46,13 @@ public class HeliumMusicManagerPlugin : IBradevexPluginInterface, IBradevexTrack
     private string UTF8ByteArrayToString(byte[] characters)
     {
         System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-        string constructedString = encoding.GetString(characters);
-        return (constructedString);
+        return encoding.GetString(characters);
     }
 
     private byte[] StringToUTF8ByteArray(string pXmlString)
     {
         System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-        byte[] byteArray = encoding.GetBytes(pXmlString);
-        return byteArray;
+        return encoding.GetBytes(pXmlString);
     }
 
     public string GetTrackInformationSearch(string title, string artist, string extraData, int page)

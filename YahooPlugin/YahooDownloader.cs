@@ -8,8 +8,7 @@ namespace YahooPlugin
         public string getData(string title)
         {
             string url = String.Format("http://search.yahooapis.com/ImageSearchService/V1/imageSearch?appid=YOUR_APP_ID&query={0}", Uri.EscapeDataString(title));
-            string html = WebUtils.GetHtml(url);
-            return html;
+            return WebUtils.GetHtml(url);
 
         }//getData
     }//YahooDownloader

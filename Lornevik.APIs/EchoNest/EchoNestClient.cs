@@ -41,7 +41,7 @@ namespace Lornevik.APIs.EchoNest
 
                 if (status.Code == 0) // Ok
                 {
-                    var r = xmlDoc.Element("response").Elements("artist").Select(e => new ArtistInformation() 
+                    ret = xmlDoc.Element("response").Elements("artist").Select(e => new ArtistInformation() 
                     {
                         Name = e.Element("name").GetStringValue(),
                         Videos = GetVideos( e.Elements("video") ),
@@ -53,8 +53,6 @@ namespace Lornevik.APIs.EchoNest
                         SevenDigitalArtistId = GetForeignIdByCatalog( e.Elements("foreign_ids").Elements("foreign_id"), EN_CATALOG_ID ),
                         FacebookArtistId = GetForeignIdByCatalog( e.Elements("foreign_ids").Elements("foreign_id"), "facebook" )
                     }).FirstOrDefault();
-
-                    ret = r;
                 }
             }
             catch(Exception ex)
