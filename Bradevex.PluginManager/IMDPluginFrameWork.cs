@@ -64,7 +64,7 @@ namespace RenbeZo
                             plugin.PluginVersion = pluginInterface.PluginVersion();
                             plugin.InternalPluginType = (int)pluginInterface.InternalPluginType();
                         }
-                        catch (Exception will) { loaded = false; }
+                        catch (Exception ex) { loaded = false; }
                         plugin.filename = file;
                         if (pluginInterface is IDisposable)
                             (pluginInterface as IDisposable).Dispose();
@@ -85,7 +85,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsConfig = false; }
+                        catch (Exception ex) { plugin.SupportsConfig = false; }
                         try
                         {
                             IBradevexAudioCDInformation conf = (IBradevexAudioCDInformation)loadType(file, "HeliumMusicManagerPlugin");
@@ -97,7 +97,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsAudioCD = false; }
+                        catch (Exception ex) { plugin.SupportsAudioCD = false; }
                         try
                         {
                             IBradevexMultiDownloadArtist conf = (IBradevexMultiDownloadArtist)loadType(file, "HeliumMusicManagerPlugin");
@@ -109,7 +109,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsMultiDownloadArtist = false; }
+                        catch (Exception ex) { plugin.SupportsMultiDownloadArtist = false; }
                         try
                         {
                             IBradevexMultiDownloadAlbum conf = (IBradevexMultiDownloadAlbum)loadType(file, "HeliumMusicManagerPlugin");
@@ -121,7 +121,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsMultiDownloadAlbum = false; }
+                        catch (Exception ex) { plugin.SupportsMultiDownloadAlbum = false; }
                         try
                         {
                             IBradevexTrackInformationEx conf = (IBradevexTrackInformationEx)loadType(file, "HeliumMusicManagerPlugin");
@@ -133,7 +133,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsTrackInfoEx = false; }
+                        catch (Exception ex) { plugin.SupportsTrackInfoEx = false; }
                         try
                         {
                             IBradevexLyricsInformationEx2 conf = (IBradevexLyricsInformationEx2)loadType(file, "HeliumMusicManagerPlugin");
@@ -145,7 +145,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsLyricsEx = false; }
+                        catch (Exception ex) { plugin.SupportsLyricsEx = false; }
                         try
                         {
                             IBradevexArtistInformationEx conf = (IBradevexArtistInformationEx)loadType(file, "HeliumMusicManagerPlugin");
@@ -157,7 +157,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsArtistInfoEx = false; }
+                        catch (Exception ex) { plugin.SupportsArtistInfoEx = false; }
                         try
                         {
                             IBradevexAlbumInformationByMBID conf = (IBradevexAlbumInformationByMBID)loadType(file, "HeliumMusicManagerPlugin");
@@ -169,7 +169,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsAlbumInfoByMBID = false; }
+                        catch (Exception ex) { plugin.SupportsAlbumInfoByMBID = false; }
                         try
                         {
                             IBradevexArtistInformationByMBID conf = (IBradevexArtistInformationByMBID)loadType(file, "HeliumMusicManagerPlugin");
@@ -181,7 +181,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsArtistInfoByMBID = false; }
+                        catch (Exception ex) { plugin.SupportsArtistInfoByMBID = false; }
                         try
                         {
                             IBradevexAudioCDInformationEx conf = (IBradevexAudioCDInformationEx)loadType(file, "HeliumMusicManagerPlugin");
@@ -193,7 +193,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsAudioCDEx = false; }
+                        catch (Exception ex) { plugin.SupportsAudioCDEx = false; }
                         try
                         {
                             IBradevexAlbumReview conf = (IBradevexAlbumReview)loadType(file, "HeliumMusicManagerPlugin");
@@ -205,7 +205,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsAlbumReview = false; }
+                        catch (Exception ex) { plugin.SupportsAlbumReview = false; }
                         try
                         {
                             IBradevexLabelInformationEx conf = (IBradevexLabelInformationEx)loadType(file, "HeliumMusicManagerPlugin");
@@ -217,7 +217,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsLabelInfoEx = false; }
+                        catch (Exception ex) { plugin.SupportsLabelInfoEx = false; }
                         try
                         {
                             IBradevexMultiDownloadLabel conf = (IBradevexMultiDownloadLabel)loadType(file, "HeliumMusicManagerPlugin");
@@ -229,7 +229,7 @@ namespace RenbeZo
                                 conf = null;
                             }
                         }
-                        catch (Exception will) { plugin.SupportsMultiDownloadLabel = false; }
+                        catch (Exception ex) { plugin.SupportsMultiDownloadLabel = false; }
 
                         pluginCache.Add(plugin);
                     }
