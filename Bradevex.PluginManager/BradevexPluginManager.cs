@@ -43,7 +43,7 @@ namespace RenbeZo
 		/// <returns></returns>
 		public IBradevexPlugin GetPlugin(int index)
 		{
-			HMMPlugin hpi = pluginList.getPlugin(index) as HMMPlugin;
+			HMMPlugin hpi = pluginList.getPlugin(index);
 			BradevexPlugin ip = new BradevexPlugin();
 			ip.Filename = hpi.filename;
 			ip.PluginName = hpi.PluginName;
