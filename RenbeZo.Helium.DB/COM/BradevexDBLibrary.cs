@@ -2147,10 +2147,10 @@ namespace RenbeZo.Helium.DB.COM {
           return jsonText;
         }
 
-        XmlSerializer whoozerse = new XmlSerializer(typeof (HMMWS));
+        XmlSerializer xmlSerializer = new XmlSerializer(typeof (HMMWS));
         String resultString;
         using (StringWriter sw = new Utf8StringWriter()) {
-          whoozerse.Serialize(sw, data);
+          xmlSerializer.Serialize(sw, data);
           resultString = sw.ToString();
         }
 
