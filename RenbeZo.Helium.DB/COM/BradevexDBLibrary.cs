@@ -210,8 +210,7 @@ namespace RenbeZo.Helium.DB.COM {
 
       public Boolean NeedsUpgrade() {
         if (_sqlManager != null) {
-          bool result = _sqlManager.NeedsUpgrade;
-          return result;
+          return _sqlManager.NeedsUpgrade;
         }
         _lastErrorMessage = "_sqlManager not assigned";
         return false;
@@ -264,8 +263,7 @@ namespace RenbeZo.Helium.DB.COM {
 
       public Boolean TestConnectMSSQL() {
         if (_sqlManager != null) {
-          bool result = _sqlManager.TestServerConnection();
-          return result;
+          return _sqlManager.TestServerConnection();
         }
         _lastErrorMessage = "_sqlManager not assigned";
         return false;
@@ -273,8 +271,7 @@ namespace RenbeZo.Helium.DB.COM {
 
       public Boolean TestConnectMYSQL() {
         if (_sqlManager != null) {
-          bool result = _sqlManager.TestServerConnection();
-          return result;
+          return _sqlManager.TestServerConnection();
         }
         _lastErrorMessage = "_sqlManager not assigned";
         return false;
@@ -287,11 +284,8 @@ namespace RenbeZo.Helium.DB.COM {
         XmlDocument doc = new XmlDocument();
         doc.XmlResolver = null;
         doc.LoadXml(xml);
-        XmlNode node = doc.FirstChild;
-        node = doc.DocumentElement;
-        String jsonText = JsonConvert.SerializeXmlNode(node);
-
-        return jsonText;
+        XmlNode node = doc.DocumentElement;
+        return JsonConvert.SerializeXmlNode(node);
       }
 
       public Int32 MySQLCaseOK(DatabaseType databaseType, String filename, String databaseName, String serverName,
@@ -1822,8 +1816,7 @@ namespace RenbeZo.Helium.DB.COM {
       }
 
       public String GetDiscoverArtistsPageMain(String artist, Int32 userID) {
-        String page = _sqlManager.GetMIBDiscoverArtistsPageMain(artist, userID);
-        return page;
+        return _sqlManager.GetMIBDiscoverArtistsPageMain(artist, userID);
       }
 
       public String GetDiscoverArtistsTrackList(String artist, Int32 userID, String divId) {
@@ -2142,9 +2135,7 @@ namespace RenbeZo.Helium.DB.COM {
           doc.LoadXml(xmlString);
           XmlNode node = doc.FirstChild;
           node = node.NextSibling;
-          String jsonText = JsonConvert.SerializeXmlNode(node);
-
-          return jsonText;
+          return JsonConvert.SerializeXmlNode(node);
         }
 
         XmlSerializer xmlSerializer = new XmlSerializer(typeof (HMMWS));
