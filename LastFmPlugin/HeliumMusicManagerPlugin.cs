@@ -81,7 +81,7 @@ namespace LastFmPlugin
                         imageInfo.Description = artist;
                     imageInfo.Width = width;
                     imageInfo.Height = height;
-                    imageInfo.ImageType = 0;
+                    imageInfo.ImageType = (byte)BradevexPictureType.Unknown;
                     imageInfo.Source = "Last.fm";
                     return callback.NotifyClient(imageInfo);
                 } else {

@@ -217,7 +217,7 @@ namespace RenbeZo.Helium.DB.COM {
       }
 
       public String CurrentDBVersion() {
-        return "11.08";
+        return DatabaseSchema.CurrentVersion;
       }
 
       public void SetNotificationObject(IBradevexDBNotificationObject notificationObbject) {
