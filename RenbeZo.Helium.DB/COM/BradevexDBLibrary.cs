@@ -284,8 +284,7 @@ namespace RenbeZo.Helium.DB.COM {
         XmlDocument doc = new XmlDocument();
         doc.XmlResolver = null;
         doc.LoadXml(xml);
-        XmlNode node = doc.DocumentElement;
-        return JsonConvert.SerializeXmlNode(node);
+        return JsonConvert.SerializeXmlNode(doc.DocumentElement);
       }
 
       public Int32 MySQLCaseOK(DatabaseType databaseType, String filename, String databaseName, String serverName,
